@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace TalriNia
+{
+    /// <summary>
+    /// Has no members; the constructor does nothing.
+    /// </summary>
+    class Mainboard
+    {
+        public Mainboard()
+        {
+        }
+    }
+}
