@@ -26,7 +26,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using Microsoft.VisualBasic.Devices;
-using LibreHardwareMonitor.Hardware;
 using WindowsDisplayAPI.DisplayConfig;
 
 public class HardwareInfo
@@ -1253,7 +1252,7 @@ public class HardwareInfo
                         // The driver date is converted from DMTF text to month/day/year and parsed
                         // back, which leaves only the date part.
                         if (DateTime.TryParseExact(ManagementDateTimeConverter.ToDateTime((string)device.GetPropertyValue("DriverDate")).ToString("MM/dd/yyyy"), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue)) { }
-                        DeviceDrivers.Add(new Tuple<string, string, string, string, string, string>(device.GetPropertyValue("DeviceName").ToString(), device.GetPropertyValue("Manufacturer").ToString(), device.GetPropertyValue("DriverVersion").ToString(), device.GetPropertyValue("InfName").ToString(), device.GetPropertyValue("DriverProviderName").ToString(), dateValue.ToString("MM/dd/yyyy")));
+                        DeviceDrivers.Add(new Tuple<string, string, string, string, string, string>(device.GetPropertyValue("DeviceName").ToString(), device.GetPropertyValue("DriverProviderName").ToString(), device.GetPropertyValue("Manufacturer").ToString(), device.GetPropertyValue("DriverVersion").ToString(), device.GetPropertyValue("InfName").ToString(), dateValue.ToString("MM/dd/yyyy")));
                     }
                 }
             }

@@ -313,7 +313,7 @@ namespace Rentaro
 
             foreach (FileInfo file in fileinfo)
             {
-                filelist.Add(file.ToString());
+                filelist.Add(file.Name);
 
             }
             // Matches the name exactly, including case, against files with the given extension

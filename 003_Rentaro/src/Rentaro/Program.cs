@@ -15,6 +15,11 @@ namespace Rentaro
         public static event EventHandler ProcessExit;
 
         /// <summary>
+        /// In silent mode no result.xml is written and log write failures show no message.
+        /// </summary>
+        public static bool isSilent;
+
+        /// <summary>
         /// Gets the software version.
         /// </summary>
         /// <value>The software version.</value>
@@ -35,6 +40,18 @@ namespace Rentaro
             // Visual styles and text rendering must be set before the first window is created.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // The splash raises RaiseUpdateEvent from a timer thread when its bar is full, so the
+            // close is marshalled to the splash's own thread.
+            SplashScreenForm splash = new SplashScreenForm();
+            splash.RaiseUpdateEvent += (sender, e) => splash.BeginInvoke(new MethodInvoker(splash.Close));
+            Application.Run(splash);
+            // Prepares the support folders and runs the registration and already-running checks.
+            Errors errors = new Errors();
+            if (errors.DispErrors().Count > 0)
+            {
+                MessageBox.Show(errors.StringifyErrors());
+                return;
+            }
             // Blocks until the main form closes.
             Application.Run(new MainForm());
 

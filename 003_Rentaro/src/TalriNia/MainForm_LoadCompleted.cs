@@ -7,8 +7,6 @@ using Rentaro.Classes;
 using Newtonsoft.Json;
 using TalriNia;
 using Console = System.Console;
-using LibreHardwareMonitor;
-using LibreHardwareMonitor.Hardware;
 
 namespace TalriNia
 {

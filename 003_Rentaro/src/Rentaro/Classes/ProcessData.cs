@@ -705,7 +705,7 @@ namespace Rentaro.Classes
                     try
                     {
                         Tuple<string, string, string>[] e;
-                        e = HardwareInfo.SystemServices();
+                        e = HardwareInfo.SystemServices().ToArray();
                         foreach (Tuple<string, string, string> sinfo in e)
                         {
                             MultiServices.Add(
@@ -724,7 +724,7 @@ namespace Rentaro.Classes
                     Console.WriteLine("DEVICE_DRIVERS");
                     try
                     {
-                        Tuple<string, string, string, string, string, string>[] dinfo = HardwareInfo.DeviceDrivers();
+                        Tuple<string, string, string, string, string, string>[] dinfo = HardwareInfo.DeviceDrivers().ToArray();
                         foreach (Tuple<string, string, string, string, string, string> dinfoo in dinfo)
                         {
                             MultiDrivers.Add(
@@ -747,7 +747,7 @@ namespace Rentaro.Classes
                     Console.WriteLine("INSTALLED_HOTFIX");
                     try
                     {
-                        Tuple<string, string, string>[] h = HardwareInfo.HotFixes();
+                        Tuple<string, string, string>[] h = HardwareInfo.HotFixes().ToArray();
                         foreach (Tuple<string, string, string> p in h)
                         {
                             MultiHotfix.Add(
@@ -766,7 +766,7 @@ namespace Rentaro.Classes
                     Console.WriteLine("INSTALLED_APPS");
                     try
                     {
-                        Tuple<string, string, string, string>[] a = HardwareInfo.InstalledApplications();
+                        Tuple<string, string, string, string>[] a = HardwareInfo.InstalledApplications().ToArray();
                         foreach (Tuple<string, string, string, string> p in a)
                         {
                             MultiInstaller.Add(
