@@ -1,0 +1,22 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Network Adapters: the records of the UXD XML as a table. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="html" indent="yes"/>
+  <xsl:template match="/">
+    <html>
+      <head>
+        <title>Network Adapters</title>
+        <link rel="stylesheet" href="assets/css/report.css"/>
+      </head>
+      <body>
+        <h1>Network Adapters</h1>
+        <table>
+          <tr><xsl:for-each select="UXD/NETWORK_ADAPTERS/*[1]/*"><th><xsl:value-of select="name()"/></th></xsl:for-each></tr>
+          <xsl:for-each select="UXD/NETWORK_ADAPTERS/*">
+            <tr><xsl:for-each select="*"><td><xsl:value-of select="."/></td></xsl:for-each></tr>
+          </xsl:for-each>
+        </table>
+      </body>
+    </html>
+  </xsl:template>
+</xsl:stylesheet>

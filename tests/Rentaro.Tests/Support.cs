@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Xml.Linq;
+using Xunit;
+
+// Rentaro's folders, settings and flags are static and shared.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Rentaro.Tests
+{
+    internal static class Machine
+    {
+        /// <summary>Writes a WMI repository of the given instances and points the stand-in at it.</summary>
+        public static void UseWmi(params XElement[] instances)
+        {
+            Environment.SetEnvironmentVariable("WMI_DATA", Write("wmi", new XElement("wmi", instances)));
+        }
+
+        public static XElement Instance(string className, params string[] namesAndValues)
+        {
+            return new XElement("instance", new XAttribute("class", className),
+                Enumerable.Range(0, namesAndValues.Length / 2).Select(i => new XElement("property", new XAttribute("name", namesAndValues[2 * i]), namesAndValues[2 * i + 1])));
+        }
+
+        /// <summary>Writes an SMBIOS description of the given structures and points the DMI stand-in at it.</summary>
+        public static void UseSmbios(params XElement[] structures)
+        {
+            Environment.SetEnvironmentVariable("SMBIOS_DATA", Write("smbios", new XElement("smbios", new XAttribute("version", "32"), structures)));
+        }
+
+        /// <summary>Back to the sample machine shipped beside Rentaro.exe.</summary>
+        public static void UseSample()
+        {
+            Environment.SetEnvironmentVariable("WMI_DATA", null);
+            Environment.SetEnvironmentVariable("SMBIOS_DATA", null);
+        }
+
+        private static string Write(string name, XElement root)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".xml");
+            root.Save(path);
+            return path;
+        }
+
+        /// <summary>Runs the action on a thread of its own, as Windows Forms wants, and waits for it.</summary>
+        public static void OnUiThread(Action action, int seconds = 120)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromSeconds(seconds)), "The window did not end in time.");
+            if (error != null) throw new Exception("On the UI thread", error);
+        }
+    }
+
+    /// <summary>A loopback listener at the ApiUrl of the tests' App.config that keeps what is posted.</summary>
+    internal sealed class UploadListener : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+
+        public UploadListener(int status = 200)
+        {
+            listener.Prefixes.Add("http://127.0.0.1:5081/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        using (MemoryStream body = new MemoryStream())
+                        {
+                            context.Request.InputStream.CopyTo(body);
+                            string header = context.Request.Headers["Content-Disposition"] ?? "";
+                            Received[header.Substring(header.IndexOf("filename=", StringComparison.Ordinal) + 9).Trim('"')] = body.ToArray();
+                        }
+                        context.Response.StatusCode = status;
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was stopped.
+                    }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public ConcurrentDictionary<string, byte[]> Received { get; } = new ConcurrentDictionary<string, byte[]>();
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+}
