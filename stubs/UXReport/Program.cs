@@ -11,7 +11,9 @@ namespace UXReport
     {
         public static void Main()
         {
-            string latest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "latest-result"));
+            // Started as support\uxreport\UXReport.exe, a path that holds backslashes under Mono too.
+            string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', Path.DirectorySeparatorChar));
+            string latest = Path.GetFullPath(Path.Combine(folder, "..", "latest-result"));
             Console.WriteLine("Reports in " + latest);
             foreach (string page in Directory.GetFiles(latest, "*.html").OrderBy(p => p))
             {

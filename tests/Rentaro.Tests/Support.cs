@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml.Linq;
+using TalriNia;
 using Xunit;
 
 // Rentaro's folders, settings and flags are static and shared.
@@ -46,6 +48,30 @@ namespace Rentaro.Tests
             return path;
         }
 
+        /// <summary>Deletes the given support folders left by earlier tests.</summary>
+        public static void Clear(params string[] folders)
+        {
+            foreach (string folder in folders.Select(f => Errors.DirectorieList[f]).Where(Directory.Exists))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs Rentaro behind its registration check, as the tests begin: DispErrors, then
+        /// MainForm to its end, which starts the result viewer.
+        /// </summary>
+        public static void RunRentaro(Action<MainForm> onShown = null)
+        {
+            OnUiThread(() =>
+            {
+                new Errors().DispErrors();
+                MainForm form = new MainForm();
+                form.Shown += (sender, e) => onShown?.Invoke(form);
+                Application.Run(form);
+            });
+        }
+
         /// <summary>Runs the action on a thread of its own, as Windows Forms wants, and waits for it.</summary>
         public static void OnUiThread(Action action, int seconds = 120)
         {
@@ -67,32 +93,36 @@ namespace Rentaro.Tests
     {
         private readonly HttpListener listener = new HttpListener();
 
+        private readonly int status;
+
         public UploadListener(int status = 200)
         {
+            this.status = status;
             listener.Prefixes.Add("http://127.0.0.1:5081/");
             listener.Start();
-            new Thread(() =>
+            listener.BeginGetContext(OnRequest, null);
+        }
+
+        private void OnRequest(IAsyncResult result)
+        {
+            HttpListenerContext context;
+            try
             {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        using (MemoryStream body = new MemoryStream())
-                        {
-                            context.Request.InputStream.CopyTo(body);
-                            string header = context.Request.Headers["Content-Disposition"] ?? "";
-                            Received[header.Substring(header.IndexOf("filename=", StringComparison.Ordinal) + 9).Trim('"')] = body.ToArray();
-                        }
-                        context.Response.StatusCode = status;
-                        context.Response.Close();
-                    }
-                    catch (Exception)
-                    {
-                        // The listener was stopped.
-                    }
-                }
-            }) { IsBackground = true }.Start();
+                context = listener.EndGetContext(result);
+            }
+            catch (Exception)
+            {
+                return; // The listener was stopped.
+            }
+            listener.BeginGetContext(OnRequest, null);
+            using (MemoryStream body = new MemoryStream())
+            {
+                context.Request.InputStream.CopyTo(body);
+                string header = context.Request.Headers["Content-Disposition"] ?? "";
+                Received[header.Substring(header.IndexOf("filename=", StringComparison.Ordinal) + 9).Trim('"')] = body.ToArray();
+            }
+            context.Response.StatusCode = status;
+            context.Response.Close();
         }
 
         public ConcurrentDictionary<string, byte[]> Received { get; } = new ConcurrentDictionary<string, byte[]>();

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Rentaro.Classes;
+using TalriNia;
+using Xunit;
+
+namespace Rentaro.Tests
+{
+    /// <summary>The whole run as Rentaro's Main joins it, behind the registration check.</summary>
+    public class RunTests
+    {
+        [Fact]
+        public void WholeRunWritesReportsUploadsThemAndKeepsACopyOfTheResults()
+        {
+            Machine.UseSample();
+            Errors.ClosingApplication = false;
+            // Only this run's session folder is uploaded and only its copy of the results kept then.
+            Machine.Clear("data", "results");
+            using (UploadListener listener = new UploadListener())
+            {
+                Machine.RunRentaro();
+
+                Assert.Contains("result.json", listener.Received.Keys);
+                Assert.Contains("events-system.json", listener.Received.Keys);
+                Assert.Equal(File.ReadAllBytes(Errors.DirectorieList["data"] + Errors.SessionHash + "/result.json"), listener.Received["result.json"]);
+            }
+            string data = Errors.DirectorieList["data"];
+            Assert.All(new[] { "events-application.xml", "events-security.xml", "events-system.xml", "result.xml" }, f => Assert.True(File.Exists(data + f), f));
+            Assert.Contains("DESKTOP-RT42", File.ReadAllText(data + "result.xml"));
+            string latest = Errors.DirectorieList["latest"];
+            Assert.True(File.Exists(latest + "index.html"));
+            Assert.True(File.Exists(latest + "result.json"));
+            string copy = Assert.Single(Directory.GetDirectories(Errors.DirectorieList["results"]));
+            Assert.StartsWith("result-date-time-", Path.GetFileName(copy));
+            Assert.True(File.Exists(Path.Combine(copy, "index.html")));
+        }
+    }
+}
