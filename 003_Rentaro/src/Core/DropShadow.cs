@@ -27,17 +27,18 @@ namespace Core
             form.Resize += follow;
             form.VisibleChanged += (sender, e) =>
             {
-                if (form.Visible)
-                {
-                    follow(sender, e);
-                    shadow.Show();
-                    // The shadow stays behind the form it belongs to.
-                    form.BringToFront();
-                }
-                else
+                if (!form.Visible)
                 {
                     shadow.Hide();
+                    return;
                 }
+                follow(sender, e);
+                // Shown once the form's own window is up, the shadow is then put back behind it.
+                form.BeginInvoke(new MethodInvoker(() =>
+                {
+                    shadow.Show();
+                    form.BringToFront();
+                }));
             };
             form.FormClosed += (sender, e) => shadow.Close();
         }
