@@ -1,7 +1,7 @@
 // Stand-in for the iTin DMI library (not served here): only what HardwareInfo.SMBIOSInfo and
 // SMBIOSRam use. DMI.CreateInstance() reads the machine's SMBIOS description from a data file
 // (smbios.xml in the application's base folder, or the file that SMBIOS_DATA names):
-// <smbios version="32"><structure class="Memory Device"><element>
+// <smbios version="320"><structure class="Memory Device"><element>
 //   <property name="Size" type="ushort" unit="MB">8192</property> ...
 // Types: string (the default), byte, short, ushort, int, uint, long, ulong.
 using System;
@@ -90,7 +90,7 @@ namespace iTin.Hardware.Specification
             Structures = structures;
         }
 
-        /// <summary>The SMBIOS version as digits, for example "32" for 3.2.</summary>
+        /// <summary>The SMBIOS version as digits, for example "320" for 3.2.0.</summary>
         public string SmbiosVersion { get; }
         public DmiStructureCollection Structures { get; }
 

@@ -37,5 +37,52 @@ namespace Rentaro.Tests
             Assert.StartsWith("result-date-time-", Path.GetFileName(copy));
             Assert.True(File.Exists(Path.Combine(copy, "index.html")));
         }
+
+        [Fact]
+        public void CancellingSkipsTheLaterStagesAndTheRunStillEnds()
+        {
+            Machine.UseSample();
+            Machine.Clear("data", "results");
+            bool covered = false;
+            try
+            {
+                using (UploadListener listener = new UploadListener())
+                {
+                    Machine.RunRentaro(form =>
+                    {
+                        typeof(MainForm).GetMethod("CancelBtn_OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                        covered = form.Controls.OfType<MainUserControl>().Any();
+                    });
+
+                    Assert.Empty(listener.Received);
+                }
+                Assert.True(covered);
+                Assert.Empty(Directory.GetFiles(Errors.DirectorieList["data"], "*.xml"));
+                Assert.Empty(Directory.GetFiles(Errors.DirectorieList["latest"], "*.html"));
+            }
+            finally
+            {
+                Errors.ClosingApplication = false;
+            }
+        }
+
+        [Fact]
+        public void SplashRaisesItsUpdateEventWhenTheBarIsFull()
+        {
+            int percent = 0;
+            Machine.OnUiThread(() =>
+            {
+                SplashScreenForm splash = new SplashScreenForm();
+                ProgressBar bar = (ProgressBar)typeof(SplashScreenForm).GetField("UpdateCheckerProgressBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(splash);
+                splash.RaiseUpdateEvent += (sender, e) =>
+                {
+                    percent = bar.Value;
+                    splash.BeginInvoke(new MethodInvoker(splash.Close));
+                };
+                Application.Run(splash);
+            }, 30);
+
+            Assert.Equal(100, percent);
+        }
     }
 }

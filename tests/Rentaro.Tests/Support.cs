@@ -31,7 +31,7 @@ namespace Rentaro.Tests
         /// <summary>Writes an SMBIOS description of the given structures and points the DMI stand-in at it.</summary>
         public static void UseSmbios(params XElement[] structures)
         {
-            Environment.SetEnvironmentVariable("SMBIOS_DATA", Write("smbios", new XElement("smbios", new XAttribute("version", "32"), structures)));
+            Environment.SetEnvironmentVariable("SMBIOS_DATA", Write("smbios", new XElement("smbios", new XAttribute("version", "320"), structures)));
         }
 
         /// <summary>Back to the sample machine shipped beside Rentaro.exe.</summary>
@@ -70,20 +70,58 @@ namespace Rentaro.Tests
                 form.Shown += (sender, e) => onShown?.Invoke(form);
                 Application.Run(form);
             });
+            // The next test's DispErrors lists the processes and fails on one that ends meanwhile,
+            // so the result viewer that the run started (mono running UXReport.exe) is let end.
+            for (int wait = 0; wait < 100 && Directory.GetDirectories("/proc").Any(IsViewer); wait++)
+            {
+                Thread.Sleep(100);
+            }
         }
 
-        /// <summary>Runs the action on a thread of its own, as Windows Forms wants, and waits for it.</summary>
-        public static void OnUiThread(Action action, int seconds = 120)
+        private static bool IsViewer(string process)
         {
-            Exception error = null;
+            try { return File.ReadAllText(process + "/cmdline").Contains("UXReport.exe"); }
+            catch (IOException) { return false; }
+            catch (UnauthorizedAccessException) { return false; }
+        }
+
+        /// <summary>
+        /// Mono's Windows Forms hands awaited work back to the first thread that ran a window, so
+        /// every window of the tests runs on this one thread, as in the program itself.
+        /// </summary>
+        private static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
+
+        private static readonly Thread uiThread = StartUiThread();
+
+        private static Thread StartUiThread()
+        {
             Thread thread = new Thread(() =>
             {
-                try { action(); }
-                catch (Exception e) { error = e; }
+                foreach (Action work in uiWork.GetConsumingEnumerable())
+                {
+                    work();
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromSeconds(seconds)), "The window did not end in time.");
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => uiWork.CompleteAdding();
+            return thread;
+        }
+
+        /// <summary>Runs the action on the tests' window thread and waits for it.</summary>
+        public static void OnUiThread(Action action, int seconds = 120)
+        {
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                uiWork.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                });
+                Assert.True(done.Wait(TimeSpan.FromSeconds(seconds)), "The window did not end in time.");
+            }
             if (error != null) throw new Exception("On the UI thread", error);
         }
     }
