@@ -57,7 +57,7 @@ namespace Downloader
         public DownloadBuilder WithDirectory(string directory) { this.directory = directory; return this; }
         public DownloadBuilder WithFileName(string fileName) { this.fileName = fileName; return this; }
         public DownloadBuilder WithConfiguration(DownloadConfiguration configuration) => this;
-        public IDownload Build() => new Download(url, Path.Combine(directory, fileName ?? Path.GetFileName(new Uri(url).LocalPath)));
+        public IDownload Build() => new Download(url, Path.Combine(directory, fileName));
     }
 
     internal class Download : IDownload

@@ -37,7 +37,7 @@ namespace System.Management
             QueryString = queryString;
         }
 
-        public virtual string QueryString { get; set; }
+        public string QueryString { get; }
     }
 
     public class SelectQuery : ObjectQuery
