@@ -14,27 +14,16 @@ namespace Downloader
 
     public class DownloadStartedEventArgs : EventArgs
     {
-        public DownloadStartedEventArgs(string fileName, long totalBytesToReceive)
-        {
-            FileName = fileName;
-            TotalBytesToReceive = totalBytesToReceive;
-        }
-
-        public string FileName { get; }
-        public long TotalBytesToReceive { get; }
     }
 
     public class DownloadProgressChangedEventArgs : EventArgs
     {
-        public DownloadProgressChangedEventArgs(long receivedBytesSize, long totalBytesToReceive)
+        public DownloadProgressChangedEventArgs(double progressPercentage)
         {
-            ReceivedBytesSize = receivedBytesSize;
-            TotalBytesToReceive = totalBytesToReceive;
+            ProgressPercentage = progressPercentage;
         }
 
-        public long ReceivedBytesSize { get; }
-        public long TotalBytesToReceive { get; }
-        public double ProgressPercentage => TotalBytesToReceive > 0 ? ReceivedBytesSize * 100.0 / TotalBytesToReceive : 0;
+        public double ProgressPercentage { get; }
     }
 
     public interface IDownload
@@ -85,7 +74,7 @@ namespace Downloader
                 using HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
                 response.EnsureSuccessStatusCode();
                 long total = response.Content.Headers.ContentLength ?? -1;
-                DownloadStarted?.Invoke(this, new DownloadStartedEventArgs(path, total));
+                DownloadStarted?.Invoke(this, new DownloadStartedEventArgs());
                 using Stream source = await response.Content.ReadAsStreamAsync();
                 using FileStream target = File.Create(path);
                 byte[] buffer = new byte[81920];
@@ -95,7 +84,7 @@ namespace Downloader
                 {
                     await target.WriteAsync(buffer, 0, read);
                     received += read;
-                    var progress = new DownloadProgressChangedEventArgs(received, total);
+                    var progress = new DownloadProgressChangedEventArgs(total > 0 ? received * 100.0 / total : 0);
                     ChunkDownloadProgressChanged?.Invoke(this, progress);
                     DownloadProgressChanged?.Invoke(this, progress);
                 }
