@@ -165,7 +165,8 @@ namespace System.Management
 
     /// <summary>
     /// The repository: &lt;wmi&gt; holding &lt;instance class="..."&gt; elements, each with
-    /// &lt;property name="..."&gt;value&lt;/property&gt;; a property of &lt;item&gt; elements is a string array.
+    /// &lt;property name="..."&gt;value&lt;/property&gt;; a property of &lt;item&gt; elements is a string array,
+    /// one with type="byte" a byte.
     /// </summary>
     internal static class Repository
     {
@@ -183,7 +184,8 @@ namespace System.Management
             return XDocument.Load(path).Root.Elements("instance").Select(i => new ManagementObject(
                 (string)i.Attribute("class"),
                 i.Elements("property").Select(p => new PropertyData((string)p.Attribute("name"),
-                    p.Elements("item").Any() ? (object)p.Elements("item").Select(x => x.Value).ToArray() : p.Value))
+                    p.Elements("item").Any() ? (object)p.Elements("item").Select(x => x.Value).ToArray()
+                    : (string)p.Attribute("type") == "byte" ? byte.Parse(p.Value, CultureInfo.InvariantCulture) : (object)p.Value))
                     .OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase).ToList())).ToList();
         }
     }
