@@ -66,7 +66,9 @@ namespace Rentaro.Tests
                 Instance("Win32_LogicalDiskToPartition", "Antecedent", "Win32_DiskPartition.DeviceID='Disk #0, Partition #0'", "Dependent", "Win32_LogicalDisk.DeviceID='C:'"),
                 Instance("MSFT_PhysicalDisk", "FriendlyName", "NVMe SSD", "SerialNumber", "S4_1", "FirmwareVersion", "2B2Q", "Size", "1000204886016",
                     "BusType", "17", "HealthStatus", "0"),
-                bios);
+                bios, Instance("Win32_OperatingSystem", "Caption", "Microsoft Windows 10 Pro"),
+                new XElement("instance", new XAttribute("class", "WmiMonitorBasicDisplayParams"),
+                    Property("MaxHorizontalImageSize", "byte", "NotSpecified", "53"), Property("MaxVerticalImageSize", "byte", "NotSpecified", "30")));
             UseSmbios(
                 new XElement("structure", new XAttribute("class", "BIOS"), new XElement("element",
                     Property("BiosRomSize", "ushort", "NotSpecified", "16"), Property("BiosRomSizeUnit", "string", "NotSpecified", "MB"))),
@@ -106,6 +108,9 @@ namespace Rentaro.Tests
             Assert.Equal("Disk #0, Partition #0|C:", string.Join("|", Assert.Single(correlation.Elements("PARTITION")).Elements().Select(e => e.Value)));
             Assert.Equal(" ALASKA 1601", root.Element("BIOS").Element("BIOS_VERSION").Value);
             Assert.Equal("05/12/2025", root.Element("BIOS").Element("RELEASE_DATE").Value);
+            XElement monitor = inventory.Element("MONITOR");
+            Assert.Equal("24|" + Screen.PrimaryScreen.Bounds.Width + "x" + Screen.PrimaryScreen.Bounds.Height + "|Primary",
+                string.Join("|", new[] { "DIAGONAL", "RESOLUTION", "IS_PRIMARY" }.Select(n => monitor.Element(n).Value)));
         }
 
         [Fact]

@@ -21,7 +21,9 @@ namespace Rentaro.Tests
             Machine.Clear("data", "results");
             using (UploadListener listener = new UploadListener())
             {
-                Machine.RunRentaro();
+                // Pressing the header bar, as a user who moves the window does, leaves the run going.
+                Machine.RunRentaro(form => typeof(MainForm).GetMethod("HeaderBar_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { form, new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0) }));
 
                 Assert.Contains("result.json", listener.Received.Keys);
                 Assert.Contains("events-system.json", listener.Received.Keys);
