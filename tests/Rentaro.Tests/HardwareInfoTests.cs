@@ -116,11 +116,12 @@ namespace Rentaro.Tests
         [Fact]
         public void MainFormShowsTheMachinesSystemInformation()
         {
-            // The three event-log readers run at once and would all log a missing Model; the one that
-            // finds the log file in use shows a message box, which nobody closes here.
+            // The three event-log readers run at once and would all log a missing Model or local time;
+            // the one that finds the log file in use shows a message box, which nobody closes here.
             UseWmi(Instance("Win32_ComputerSystem", "Name", "PC-1", "Model", "Z490 PC"), Instance("Win32_UserAccount", "Name", "alex"),
                 Instance("Win32_BaseBoard", "Manufacturer", "ASUS", "Product", "Z490"), Instance("Win32_ComputerSystemProduct", "UUID", "4C4C-1"),
-                Instance("Win32_OperatingSystem", "Caption", "Windows 10 Pro ", "Version", "10.0.19045", "OSArchitecture", "64-bit"),
+                Instance("Win32_OperatingSystem", "Caption", "Windows 10 Pro ", "Version", "10.0.19045", "OSArchitecture", "64-bit",
+                    "LocalDateTime", "20261214101500.000000+000"),
                 Instance("Win32_Processor", "Name", "Intel(R) Core(TM)  i7", "Caption", "Intel64", "SocketDesignation", "LGA1200"));
             string panel = null;
             // The run goes on to its end: a window closed early leaves its run's later stages
