@@ -332,8 +332,9 @@ public class HardwareInfo
             ConsoleTable ct = new ConsoleTable("Caption", "Description", "DeviceID", "PNPDeviceID");
             foreach (ManagementObject o in searcher.Get())
             {
+                USBDevice[index] = new string[] { o["Caption"].ToString(), o["Description"].ToString(), o["DeviceID"].ToString(), o["PNPDeviceID"].ToString() };
+                ct.AddRow(USBDevice[index]);
                 index++;
-                ct.AddRow(o["Caption"].ToString(), o["Description"].ToString(), o["DeviceID"].ToString(), o["PNPDeviceID"].ToString());
             }
             ct.Write();
         }
@@ -974,9 +975,9 @@ public class HardwareInfo
                 dictionary.Add("INSTALL_DATE", ManagementDateTimeConverter.ToDateTime((string)os["InstallDate"]).ToString());
                 dictionary.Add("LAST_BOOT_UP_TIME", ManagementDateTimeConverter.ToDateTime((string)os["LastBootUpTime"]).ToString());
                 dictionary.Add("VERSION", os["Version"].ToString());
-                // Total memory is raw bytes, and the free amount goes through SizeSuffix before
-                // "GB Free" is appended.
-                dictionary.Add("MEMORY_STATUS", GetPhysicalMemory() + " (" + SizeSuffix(Convert.ToInt64(os["FreePhysicalMemory"])) + "GB Free)");
+                // Total memory is raw bytes; the free amount is in kilobytes and goes through
+                // SizeSuffix as bytes before " Free" is appended.
+                dictionary.Add("MEMORY_STATUS", GetPhysicalMemory() + " (" + SizeSuffix(Convert.ToInt64(os["FreePhysicalMemory"]) * 1024) + " Free)");
             }
         }
         catch

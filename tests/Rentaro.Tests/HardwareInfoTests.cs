@@ -66,7 +66,9 @@ namespace Rentaro.Tests
                 Instance("Win32_LogicalDiskToPartition", "Antecedent", "Win32_DiskPartition.DeviceID='Disk #0, Partition #0'", "Dependent", "Win32_LogicalDisk.DeviceID='C:'"),
                 Instance("MSFT_PhysicalDisk", "FriendlyName", "NVMe SSD", "SerialNumber", "S4_1", "FirmwareVersion", "2B2Q", "Size", "1000204886016",
                     "BusType", "17", "HealthStatus", "0"),
-                bios, Instance("Win32_OperatingSystem", "Caption", "Microsoft Windows 10 Pro"),
+                Instance("Win32_USBHub", "Caption", "USB Root Hub", "Description", "USB Root Hub", "DeviceID", @"USB\ROOT_HUB30", "PNPDeviceID", @"USB\ROOT_HUB30"),
+                bios, Instance("Win32_OperatingSystem", "Caption", "Microsoft Windows 10 Pro", "InstallDate", "20250101000000.000000+000",
+                    "LastBootUpTime", "20261213080000.000000+000", "Version", "10.0.19045", "FreePhysicalMemory", "2097152"),
                 new XElement("instance", new XAttribute("class", "WmiMonitorBasicDisplayParams"),
                     Property("MaxHorizontalImageSize", "byte", "NotSpecified", "53"), Property("MaxVerticalImageSize", "byte", "NotSpecified", "30")));
             UseSmbios(
@@ -108,6 +110,9 @@ namespace Rentaro.Tests
             Assert.Equal("Disk #0, Partition #0|C:", string.Join("|", Assert.Single(correlation.Elements("PARTITION")).Elements().Select(e => e.Value)));
             Assert.Equal(" ALASKA 1601", root.Element("BIOS").Element("BIOS_VERSION").Value);
             Assert.Equal("05/12/2025", root.Element("BIOS").Element("RELEASE_DATE").Value);
+            // FreePhysicalMemory is in kilobytes: 2097152 KB free of the modules' 12 GB.
+            Assert.Equal("12884901888 (2.0 GB Free)", root.Element("OPERATING_SYSTEM").Element("MEMORY_STATUS").Value);
+            Assert.Equal(@"USB Root Hub|USB Root Hub|USB\ROOT_HUB30|USB\ROOT_HUB30", string.Join("|", Assert.Single(HardwareInfo.USBDevices())));
             XElement monitor = inventory.Element("MONITOR");
             Assert.Equal("24|" + Screen.PrimaryScreen.Bounds.Width + "x" + Screen.PrimaryScreen.Bounds.Height + "|Primary",
                 string.Join("|", new[] { "DIAGONAL", "RESOLUTION", "IS_PRIMARY" }.Select(n => monitor.Element(n).Value)));
