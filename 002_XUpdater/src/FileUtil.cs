@@ -134,7 +134,8 @@ namespace XUpdater
         }
         public static void ItarateToDelete()
         {
-            string[] fileEntries = Directory.GetFiles(@"C:\Users\builduser\Desktop\Corsair_build517\BIN64");
+            // The folder that holds this program's own folder.
+            string[] fileEntries = Directory.GetFiles(baseDir + @"..\");
             List<System.Diagnostics.Process> LockedProcesses = new List<System.Diagnostics.Process>();
             int itr = 0;
             foreach (string fileName in fileEntries)
@@ -145,7 +146,8 @@ namespace XUpdater
 
                     foreach (System.Diagnostics.Process procs in LockedProcesses)
                     {
-                        LocalProcessKill(procs.ProcessName);
+                        procs.Kill();
+                        procs.WaitForExit();
                     }
                     File.Delete(fileName);
                 }
@@ -162,7 +164,8 @@ namespace XUpdater
                     }
 
                 }
-                Console.WriteLine("{0} - {1} - {2}", itr++, fileName, LockedProcesses);
+                Console.WriteLine("{0} - {1} - {2}", itr++, fileName, string.Join(", ", LockedProcesses.ConvertAll(p => p.Id)));
+                LockedProcesses.ForEach(p => p.Dispose());
             }
         }
         public static void LocalProcessKill(string processName)
@@ -170,6 +173,7 @@ namespace XUpdater
             foreach (System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcessesByName(processName))
             {
                 proc.Kill();
+                proc.Dispose();
             }
 
         }

@@ -16,6 +16,7 @@ namespace XUpdater
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                Environment.ExitCode = 1;
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
@@ -29,7 +30,7 @@ namespace XUpdater
             app.UseCors(x => x
                 .AllowAnyMethod()
                 .AllowAnyHeader()
-                .SetIsOriginAllowed(origin => true)
+                .SetIsOriginAllowed(origin => Uri.TryCreate(origin, UriKind.Absolute, out Uri uri) && uri.IsLoopback)
                 .AllowCredentials());
 
             app.UseAuthentication();

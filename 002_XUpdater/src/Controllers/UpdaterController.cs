@@ -62,6 +62,7 @@ namespace XUpdater.Controllers
         private string cloneDestination = baseDir + @"..\..\";
         private string exePath = baseDir + @"..\..\corsair.exe";
         private JObject PostedJSON;
+        private static readonly object formLock = new object();
 
         [STAThread]
         public static void MainForm()
@@ -122,8 +123,11 @@ namespace XUpdater.Controllers
         [HttpPost]
         public async Task<string> PostAsync([FromBody] JsonElement body)
         {
-            if (!IsTaskRunning) Task.Run(() => MainForm());
-            IsTaskRunning = true;
+            lock (formLock)
+            {
+                if (!IsTaskRunning) Task.Run(() => MainForm());
+                IsTaskRunning = true;
+            }
             Console.WriteLine("Is task running? {0}", IsTaskRunning);
             PostedJSON = (JObject)JsonConvert.DeserializeObject(body.ToString());
             if (PostedJSON?.Value<string>("verification") == "front-done")
@@ -136,6 +140,9 @@ namespace XUpdater.Controllers
             try
             {
                 string file = zipPath + PostedJSON?.Value<string>("version") + ".zip";
+                // The version names the archive and its folder, which stay inside this program's folder.
+                string folder = Path.GetFullPath(extractPath + PostedJSON?.Value<string>("version"));
+                if (!folder.StartsWith(extractPath) || folder == extractPath) throw new ArgumentException("The version leaves " + extractPath);
                 string url = new Uri(PostedJSON?.Value<string>("url")).ToString();
                 IDownload download = DownloadBuilder.New()
                                   .WithUrl(url)
@@ -268,6 +275,7 @@ namespace XUpdater.Controllers
                 {
 
                     Console.WriteLine(ex);
+                    throw;
                 }
 
             }
@@ -281,7 +289,14 @@ namespace XUpdater.Controllers
                 foreach (string closeable in closeables)
                 {
                     Retry.Do(
-                    action: () => processlist.FirstOrDefault(p => p.ProcessName == closeable)?.Kill(),
+                    action: () =>
+                    {
+                        foreach (Process process in processlist.Where(p => p.ProcessName == closeable))
+                        {
+                            process.Kill();
+                            process.WaitForExit();
+                        }
+                    },
                     retryInterval: TimeSpan.FromSeconds(10),
                     15);
                 }
@@ -306,6 +321,7 @@ namespace XUpdater.Controllers
             {
 
                 Console.WriteLine("Unable to apply updates... {0}", ex);
+                Environment.Exit(1);
             }
         }
         public static void CloneDirectory(string source, string destination)
