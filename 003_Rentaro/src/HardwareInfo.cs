@@ -194,6 +194,8 @@ public class HardwareInfo
                 dictionary.Add("PROCESSOR_ID", managementObject.GetPropertyValue("ProcessorID") != null ? managementObject.GetPropertyValue("ProcessorID").ToString() : "Unknown");
                 dictionary.Add("MAX_CLOCK_SPEED", managementObject.GetPropertyValue("MaxClockSpeed") != null ? ToGhz(managementObject.GetPropertyValue("MaxClockSpeed").ToString()) : "Unknown");
                 dictionary.Add("STATUS", managementObject.GetPropertyValue("Status") != null ? managementObject.GetPropertyValue("Status").ToString() : "Unknown");
+                // The overview shows the first processor; further sockets would repeat its keys.
+                break;
             }
         }
         catch
@@ -836,7 +838,7 @@ public class HardwareInfo
     }
 
     /// <summary>
-    /// These are SMBIOS memory type codes. Codes from 27 to 33 and anything above 34 give
+    /// These are SMBIOS memory type codes. Codes from 31 to 33 and anything above 35 give
     /// "Undefined".
     /// </summary>
     private static string MemoryTypeString(int type)
@@ -871,7 +873,12 @@ public class HardwareInfo
             case 24: returnValue = "DDR3"; break;
             case 25: returnValue = "FBD2"; break;
             case 26: returnValue = "DDR4"; break;
+            case 27: returnValue = "LPDDR"; break;
+            case 28: returnValue = "LPDDR2"; break;
+            case 29: returnValue = "LPDDR3"; break;
+            case 30: returnValue = "LPDDR4"; break;
             case 34: returnValue = "DDR5"; break;
+            case 35: returnValue = "LPDDR5"; break;
             default: returnValue = "Undefined"; break;
         }
         return returnValue;
@@ -1354,7 +1361,7 @@ public class HardwareInfo
                     userCPU_Seconds.ToString(),                     // 6
                     totalCPU_Seconds.ToString(),                    // 7
 
-                    DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss"),            // 8 Date
+                    DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"),            // 8 Date
                 };
             }
         }
@@ -1362,6 +1369,7 @@ public class HardwareInfo
         {
             Rentaro.Errors.GatherErrors("Error happened in 'ShowRunningProcesses' method");
         }
+        foreach (Process process in processlist) process.Dispose();
         return Processes;
     }
 
@@ -1579,7 +1587,7 @@ public class HardwareInfo
                 index++;
             }
         }
-        catch (Exception error) { Console.WriteLine(error.ToString()); }
+        catch (Exception error) { Console.WriteLine(error.ToString()); Rentaro.Errors.GatherErrors("Error happened in 'GetDiskPI' method", error); }
 
         return driveList;
     }

@@ -95,10 +95,11 @@ namespace Rentaro
                 }
 
             }
-            catch
+            catch (Exception e)
             {
                 // Reached on any failure in the loop, not only when the folder is missing;
                 // CreateDirectory is a no-op if it exists.
+                GatherErrors("Can not move external reports to the data folder", e);
                 Directory.CreateDirectory(DirectorieList["external"]);
             }
         }
@@ -288,9 +289,7 @@ namespace Rentaro
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < l.Count; i++)
             {
-                // AppendFormat treats the message as a format string, so a brace in an error text
-                // throws FormatException.
-                sb.AppendFormat("\r" + l[i]);
+                sb.Append("\r" + l[i]);
             }
             return sb.ToString();
         }
@@ -299,8 +298,7 @@ namespace Rentaro
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < args.Length; i++)
             {
-                // Same format-string rule as above applies to each argument.
-                sb.AppendFormat("\r" + args[i]);
+                sb.Append("\r" + args[i]);
             }
             return sb.ToString();
         }
@@ -405,11 +403,11 @@ namespace Rentaro
         public static void OpenResult()
         {
             CleanUpFolders();
-            // Application.Exit does not stop this method, so the viewer may still be launched
-            // below.
+            // A closing application ends here, without launching the viewer.
             if (Errors.ClosingApplication)
             {
                 System.Windows.Forms.Application.Exit();
+                return;
             }
             if (FileChecker("UXReport.exe", "exe", DirectorieList["uxreport"]))
             {

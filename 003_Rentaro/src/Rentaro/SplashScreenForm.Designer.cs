@@ -96,7 +96,12 @@ namespace Rentaro
 
             if (UpdateCheckerProgressBar.Value == 100)
             {
-                ProgressTimer.Stop();
+                // Ticks can overlap, so only the one that stops the timer raises the event.
+                lock (ProgressTimer)
+                {
+                    if (!ProgressTimer.Enabled) return;
+                    ProgressTimer.Stop();
+                }
 
                 ///////raise event
                 RaiseUpdateEvent?.Invoke(this, 1);
@@ -114,6 +119,8 @@ namespace Rentaro
                 }
                 catch
                 {
+                    // A closed splash stops the timer; before its window exists the tick is missed.
+                    if (IsDisposed) ProgressTimer.Stop();
                 }
             }
 

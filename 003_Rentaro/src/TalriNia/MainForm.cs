@@ -227,10 +227,10 @@ namespace TalriNia
             }));
             try
             {
-                // Any failure is swallowed so the later stages and the upload still run.
+                // Any failure is logged, and the later stages and the upload still run.
                 await Task.Run(() => ProcData.GetSaveDataXML(), token);
             }
-            catch { }
+            catch (Exception e) { if (!Errors.ClosingApplication) Errors.GatherErrors("Error happened when gathering system information", e); }
             this.Invoke(new MethodInvoker(() =>
             {
                 if (!Errors.ClosingApplication)
@@ -257,7 +257,7 @@ namespace TalriNia
                 await Task.Run(() => ProcData.ToHTML(), token);
                 await Task.Run(() => ProcData.ExportXMLtoJSON(), token);
             }
-            catch { }
+            catch (Exception e) { if (!Errors.ClosingApplication) Errors.GatherErrors("Error happened when creating HTML and JSON", e); }
             this.Invoke(new MethodInvoker(() =>
             {
                 UploadProgressBar.Show();

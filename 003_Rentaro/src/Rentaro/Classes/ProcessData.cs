@@ -51,8 +51,8 @@ namespace Rentaro.Classes
             try
             {
                 // Task.Run with a cancelled token faults the awaited task with
-                // TaskCanceledException, and the empty catch below swallows it, so a cancelled run
-                // returns quietly.
+                // TaskCanceledException, and the catch below logs nothing while the application
+                // closes, so a cancelled run returns quietly.
                 await Task.Run(() =>
                 {
 
@@ -126,8 +126,9 @@ namespace Rentaro.Classes
                     
                 }, token);
             }
-            catch
+            catch (Exception e)
             {
+                if (!Errors.ClosingApplication) Errors.GatherErrors("Error happened when saving '" + xmlfilename + "'", e);
             }
             // Carries the "FILE_NAME" value "events-" + logfilename, while the file on disk is
             // named from xmlfilename; the two only match if the caller passes matching names.
@@ -886,8 +887,9 @@ namespace Rentaro.Classes
                     }
                 }, token);
             }
-            catch
+            catch (Exception e)
             {
+                if (!Errors.ClosingApplication) Errors.GatherErrors("Error happened in 'ExportXMLtoJSON' method", e);
             }
         }
 
