@@ -173,7 +173,7 @@ public class HardwareInfo
         return dictionary;
     }
 
-    public static Dictionary<string, string> NewSysOvewrview_CPU()
+    public static Dictionary<string, string> NewSysOverview_CPU()
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         try
@@ -200,7 +200,7 @@ public class HardwareInfo
         }
         catch
         {
-            Rentaro.Errors.GatherErrors("Error happened in 'NewSysOvewrview_CPU' method");
+            Rentaro.Errors.GatherErrors("Error happened in 'NewSysOverview_CPU' method");
         }
         return dictionary;
     }
@@ -392,7 +392,7 @@ public class HardwareInfo
         return motherboardInfo;
     }
 
-    public static string[][] Montior()
+    public static string[][] Monitor()
     {
         string[][] MonitorList = new string[1][];
         try
@@ -563,7 +563,7 @@ public class HardwareInfo
         return MController;
     }
 
-    public static string LimitStrinLength(string Limitable, int MaxLength = 5)
+    public static string LimitStringLength(string Limitable, int MaxLength = 5)
     {
         // Longer text is cut to MaxLength characters, so "abcdefg" becomes "abcde" with the
         // default of 5.
@@ -909,7 +909,7 @@ public class HardwareInfo
                 dictionary.Add("NUMBER_OF_CORES_" + index.ToString(), managementObject.GetPropertyValue("NumberOfCores") != null ? managementObject.GetPropertyValue("NumberOfCores").ToString() : "Unknown");
                 dictionary.Add("DATA_WIDTH_" + index.ToString(), managementObject.GetPropertyValue("DataWidth") != null ? managementObject.GetPropertyValue("DataWidth").ToString() : "Unknown");
                 dictionary.Add("FAMILY_" + index.ToString(), managementObject.GetPropertyValue("Family") != null ? managementObject.GetPropertyValue("Family").ToString() : "Unknown");
-                // The raw MHz number is kept here, unlike the GHz text in NewSysOvewrview_CPU.
+                // The raw MHz number is kept here, unlike the GHz text in NewSysOverview_CPU.
                 dictionary.Add("MAXIMUM_CLOCK_SPEED_" + index.ToString(), managementObject.GetPropertyValue("MaxClockSpeed") != null ? managementObject.GetPropertyValue("MaxClockSpeed").ToString() : "Unknown");
                 index++;
             }

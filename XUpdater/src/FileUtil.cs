@@ -132,7 +132,7 @@ namespace XUpdater
 
             return processes;
         }
-        public static void ItarateToDelete()
+        public static void IterateToDelete()
         {
             // The folder that holds this program's own folder.
             string[] fileEntries = Directory.GetFiles(baseDir + @"..\");

@@ -11,24 +11,24 @@ namespace Rentaro.Tests
         [Fact]
         public void DispErrorsPreparesTheFoldersCollectsToolReportsAndRefusesTheDrive()
         {
-            string reports = Directory.CreateDirectory(Errors.DirectorieList["outside"] + "QTW/support/Reports").FullName;
+            string reports = Directory.CreateDirectory(Errors.DirectoryList["outside"] + "QTW/support/Reports").FullName;
             File.WriteAllText(Path.Combine(reports, "result.xml"), "<report><globalresult>PASS</globalresult></report>");
 
             Assert.Equal(new[] { "Unregistered drive..." }, new Errors().DispErrors());
 
-            Assert.All(new[] { "log", "data", "latest", "results", "external" }, f => Assert.True(Directory.Exists(Errors.DirectorieList[f]), f));
-            Assert.True(File.Exists(Errors.DirectorieList["latest"] + "assets/css/report.css"));
-            Assert.Contains("PASS", File.ReadAllText(Errors.DirectorieList["data"] + "qtw.xml"));
+            Assert.All(new[] { "log", "data", "latest", "results", "external" }, f => Assert.True(Directory.Exists(Errors.DirectoryList[f]), f));
+            Assert.True(File.Exists(Errors.DirectoryList["latest"] + "assets/css/report.css"));
+            Assert.Contains("PASS", File.ReadAllText(Errors.DirectoryList["data"] + "qtw.xml"));
             Assert.False(File.Exists(Path.Combine(reports, "result.xml")));
             Assert.Equal(40, Errors.SessionHash.Length);
-            Assert.True(Directory.Exists(Errors.DirectorieList["data"] + Errors.SessionHash));
+            Assert.True(Directory.Exists(Errors.DirectoryList["data"] + Errors.SessionHash));
         }
 
         [Fact]
         public void GatherErrorsWritesTheHeaderOncePerLogFile()
         {
             new Errors().DispErrors();
-            string log = Errors.DirectorieList["log"] + "Rentaro-v" + Program.SoftwareVersion + "-error-log.txt";
+            string log = Errors.DirectoryList["log"] + "Rentaro-v" + Program.SoftwareVersion + "-error-log.txt";
             File.Delete(log);
 
             Errors.GatherErrors("first");
@@ -45,8 +45,8 @@ namespace Rentaro.Tests
         public void CleanUpFoldersRemovesOnlyEmptySessionFolders()
         {
             new Errors().DispErrors();
-            string empty = Directory.CreateDirectory(Errors.DirectorieList["data"] + "empty-session").FullName;
-            string kept = Directory.CreateDirectory(Errors.DirectorieList["data"] + "kept-session").FullName;
+            string empty = Directory.CreateDirectory(Errors.DirectoryList["data"] + "empty-session").FullName;
+            string kept = Directory.CreateDirectory(Errors.DirectoryList["data"] + "kept-session").FullName;
             File.WriteAllText(Path.Combine(kept, "result.json"), "{}");
 
             Errors.CleanUpFolders();

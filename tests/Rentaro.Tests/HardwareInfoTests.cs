@@ -30,7 +30,7 @@ namespace Rentaro.Tests
 
             await new ProcessData().GetEventLogs("Application", "events-application");
 
-            XElement[] events = XDocument.Load(Errors.DirectorieList["data"] + "events-application.xml").Root.Element("EVENTS").Elements("EVENT").ToArray();
+            XElement[] events = XDocument.Load(Errors.DirectoryList["data"] + "events-application.xml").Root.Element("EVENTS").Elements("EVENT").ToArray();
             Assert.Equal(new[] { "1000", "1001" }, events.Select(e => e.Element("EVENT_CODE").Value));
             Assert.Equal(new[] { "0", "PC-1", "1000", "Message 1000", "71000", "Source 1000", "12/13/2026", "Error", "Unknown" },
                 events[0].Elements().Select(e => e.Value));
@@ -84,7 +84,7 @@ namespace Rentaro.Tests
 
             await new ProcessData().GetSaveDataXML();
 
-            XElement root = XDocument.Load(Errors.DirectorieList["data"] + "result.xml").Root;
+            XElement root = XDocument.Load(Errors.DirectoryList["data"] + "result.xml").Root;
             XElement inventory = root.Element("HARDWARE_INVENTORY");
             Assert.Equal("Intel® Core™ i5-9600K CPU", root.Element("NEW_SYSTEM_OVERVIEW").Element("PROCESSOR").Element("NAME").Value);
             Assert.Equal("3.6 GHz", root.Element("NEW_SYSTEM_OVERVIEW").Element("PROCESSOR").Element("MAX_CLOCK_SPEED").Value);

@@ -15,7 +15,7 @@ namespace Rentaro.Tests
         public async Task ToHtmlWritesAPagePerTemplateAndToolPagesOnlyForToolReports()
         {
             new Errors().DispErrors();
-            string data = Errors.DirectorieList["data"], latest = Errors.DirectorieList["latest"];
+            string data = Errors.DirectoryList["data"], latest = Errors.DirectoryList["latest"];
             new XElement("UXD", new XElement("DEVICE_DRIVERS", new XElement("DEVICE_DRIVER", new XElement("NAME_DESCRIPTION", "Audio driver")))).Save(data + "result.xml");
             foreach (string log in new[] { "application", "security", "system" })
             {
@@ -45,11 +45,11 @@ namespace Rentaro.Tests
         public async Task ExportXmlToJsonWritesTheSessionAndLatestCopies()
         {
             new Errors().DispErrors();
-            new XElement("UXD", new XElement("FILE_NAME", "result")).Save(Errors.DirectorieList["data"] + "result.xml");
+            new XElement("UXD", new XElement("FILE_NAME", "result")).Save(Errors.DirectoryList["data"] + "result.xml");
 
             await new ProcessData().ExportXMLtoJSON();
 
-            foreach (string json in new[] { Errors.DirectorieList["data"] + Errors.SessionHash + "/result.json", Errors.DirectorieList["latest"] + "result.json" })
+            foreach (string json in new[] { Errors.DirectoryList["data"] + Errors.SessionHash + "/result.json", Errors.DirectoryList["latest"] + "result.json" })
             {
                 Assert.Equal("result", (string)JObject.Parse(File.ReadAllText(json))["UXD"]["FILE_NAME"]);
             }

@@ -27,15 +27,15 @@ namespace Rentaro.Tests
 
                 Assert.Contains("result.json", listener.Received.Keys);
                 Assert.Contains("events-system.json", listener.Received.Keys);
-                Assert.Equal(File.ReadAllBytes(Errors.DirectorieList["data"] + Errors.SessionHash + "/result.json"), listener.Received["result.json"]);
+                Assert.Equal(File.ReadAllBytes(Errors.DirectoryList["data"] + Errors.SessionHash + "/result.json"), listener.Received["result.json"]);
             }
-            string data = Errors.DirectorieList["data"];
+            string data = Errors.DirectoryList["data"];
             Assert.All(new[] { "events-application.xml", "events-security.xml", "events-system.xml", "result.xml" }, f => Assert.True(File.Exists(data + f), f));
             Assert.Contains("DESKTOP-RT42", File.ReadAllText(data + "result.xml"));
-            string latest = Errors.DirectorieList["latest"];
+            string latest = Errors.DirectoryList["latest"];
             Assert.True(File.Exists(latest + "index.html"));
             Assert.True(File.Exists(latest + "result.json"));
-            string copy = Assert.Single(Directory.GetDirectories(Errors.DirectorieList["results"]));
+            string copy = Assert.Single(Directory.GetDirectories(Errors.DirectoryList["results"]));
             Assert.StartsWith("result-date-time-", Path.GetFileName(copy));
             Assert.True(File.Exists(Path.Combine(copy, "index.html")));
         }
@@ -59,8 +59,8 @@ namespace Rentaro.Tests
                     Assert.Empty(listener.Received);
                 }
                 Assert.True(covered);
-                Assert.Empty(Directory.GetFiles(Errors.DirectorieList["data"], "*.xml"));
-                Assert.Empty(Directory.GetFiles(Errors.DirectorieList["latest"], "*.html"));
+                Assert.Empty(Directory.GetFiles(Errors.DirectoryList["data"], "*.xml"));
+                Assert.Empty(Directory.GetFiles(Errors.DirectoryList["latest"], "*.html"));
             }
             finally
             {

@@ -51,7 +51,7 @@ namespace Rentaro.Tests
         /// <summary>Deletes the given support folders left by earlier tests.</summary>
         public static void Clear(params string[] folders)
         {
-            foreach (string folder in folders.Select(f => Errors.DirectorieList[f]).Where(Directory.Exists))
+            foreach (string folder in folders.Select(f => Errors.DirectoryList[f]).Where(Directory.Exists))
             {
                 Directory.Delete(folder, true);
             }

@@ -19,7 +19,7 @@ namespace Rentaro
         /// All keys except "outside" end in a backslash, so file names are appended by plain
         /// concatenation; "outside" is the parent of the executable's folder.
         /// </summary>
-        public static Dictionary<string, string> DirectorieList = new Dictionary<string, string>()
+        public static Dictionary<string, string> DirectoryList = new Dictionary<string, string>()
         {
             {"latest", $"{supportDir}\\support\\latest-result\\" },
             {"uxreport", $"{supportDir}\\support\\uxreport\\" },
@@ -54,23 +54,23 @@ namespace Rentaro
         public List<string> DispErrors()
         {
             //cleaning files and folder if exist.
-            if (Directory.Exists(DirectorieList["latest"]))
+            if (Directory.Exists(DirectoryList["latest"]))
             {
-                try { Directory.Delete(DirectorieList["latest"], true); }
+                try { Directory.Delete(DirectoryList["latest"], true); }
                 catch { GatherErrors("Can not delete 'latest-result' folder. It's locked"); }
             }
-            if (Directory.Exists(DirectorieList["data"]))
+            if (Directory.Exists(DirectoryList["data"]))
             {
                 // Only top-level .xml files are removed; session subfolders from earlier runs are
                 // left for CleanUpFolders.
-                Directory.EnumerateFiles(DirectorieList["data"], "*.xml").ToList().ForEach(x => System.IO.File.Delete(x));
+                Directory.EnumerateFiles(DirectoryList["data"], "*.xml").ToList().ForEach(x => System.IO.File.Delete(x));
             }
 
             // Must run after the deletes above so "latest" is recreated empty before assets are
             // cloned into it.
             this.CreateDirectories();
             //copy template assets to latest result folder
-            CloneDirectory(DirectorieList["template"] + "assets", DirectorieList["latest"] + "assets");
+            CloneDirectory(DirectoryList["template"] + "assets", DirectoryList["latest"] + "assets");
             // Must run before ErrorList so reports are already in "data" when the session folder
             // is created.
             CopyExternalXMLResults();
@@ -85,13 +85,13 @@ namespace Rentaro
 
             try
             {
-                string[] fileList = Directory.GetFiles(DirectorieList["external"]);
+                string[] fileList = Directory.GetFiles(DirectoryList["external"]);
                 foreach (string s in fileList)
                 {
                     string fName = Path.GetFileName(s);
                     // File.Move throws when a file of the same name is already in "data"; the
                     // catch then recreates "external" and the files not yet moved stay behind.
-                    File.Move(s, DirectorieList["data"] + fName);
+                    File.Move(s, DirectoryList["data"] + fName);
                 }
 
             }
@@ -100,7 +100,7 @@ namespace Rentaro
                 // Reached on any failure in the loop, not only when the folder is missing;
                 // CreateDirectory is a no-op if it exists.
                 GatherErrors("Can not move external reports to the data folder", e);
-                Directory.CreateDirectory(DirectorieList["external"]);
+                Directory.CreateDirectory(DirectoryList["external"]);
             }
         }
 
@@ -137,17 +137,17 @@ namespace Rentaro
                     // the fixed xmlfilename, found separately by FileChecker. An empty or missing
                     // folder leaves fileFound false, and a missing folder throws into the outer
                     // catch, which logs it.
-                    FileInfo i = new DirectoryInfo(DirectorieList["outside"] + ext + filedir).GetFiles().OrderByDescending(d => d.LastWriteTimeUtc).FirstOrDefault();
+                    FileInfo i = new DirectoryInfo(DirectoryList["outside"] + ext + filedir).GetFiles().OrderByDescending(d => d.LastWriteTimeUtc).FirstOrDefault();
                     if (i != null)
                     {
                         string as1 = i.ToString();
                         // FileChecker compares bare file names, so this is an exact,
                         // case-sensitive match on xmlfilename within the folder.
-                        fileFound = FileChecker(xmlfilename, "xml", DirectorieList["outside"] + ext + filedir + "\\");
+                        fileFound = FileChecker(xmlfilename, "xml", DirectoryList["outside"] + ext + filedir + "\\");
                     }
 
 
-                    string fileDirectory = DirectorieList["outside"] + ext + filedir + "\\";
+                    string fileDirectory = DirectoryList["outside"] + ext + filedir + "\\";
 
                     if (fileFound)
                     {
@@ -157,11 +157,11 @@ namespace Rentaro
                             // File.Move throws if the target exists, so an earlier copy is deleted
                             // first; each tool's report lands as its lowercased name, e.g. "UAV"
                             // becomes "uav.xml".
-                            if (File.Exists(DirectorieList["external"] + ext.ToLower() + ".xml"))
+                            if (File.Exists(DirectoryList["external"] + ext.ToLower() + ".xml"))
                             {
-                                File.Delete(DirectorieList["external"] + ext.ToLower() + ".xml");
+                                File.Delete(DirectoryList["external"] + ext.ToLower() + ".xml");
                             }
-                            File.Move(fileDirectory + xmlfilename, DirectorieList["external"] + ext.ToLower() + ".xml");
+                            File.Move(fileDirectory + xmlfilename, DirectoryList["external"] + ext.ToLower() + ".xml");
 
                         }
                         catch (Exception ex)
@@ -212,11 +212,11 @@ namespace Rentaro
         private void CreateDirectories()
         {
             List<string> l = new List<string>();
-            l.Add(DirectorieList["log"]);
-            l.Add(DirectorieList["data"]);
-            l.Add(DirectorieList["latest"]);
-            l.Add(DirectorieList["results"]);
-            l.Add(DirectorieList["external"]);
+            l.Add(DirectoryList["log"]);
+            l.Add(DirectoryList["data"]);
+            l.Add(DirectoryList["latest"]);
+            l.Add(DirectoryList["results"]);
+            l.Add(DirectoryList["external"]);
             foreach (string dir in l)
             {
                 Directory.CreateDirectory(dir);
@@ -228,7 +228,7 @@ namespace Rentaro
             // A new 40-character lowercase id each call; StringifyErrors calls ErrorList again,
             // which creates a second session folder.
             SessionHash = SessionHashGenerator(40);
-            Directory.CreateDirectory(DirectorieList["data"] + SessionHash);
+            Directory.CreateDirectory(DirectoryList["data"] + SessionHash);
             List<string> err = new List<string>();
             try
             {
@@ -331,10 +331,10 @@ namespace Rentaro
             {
                 // Checked before the stream opens, since FileMode.Append creates the file; the
                 // header is written only for a new log.
-                bool fileExists = FileChecker("Rentaro-v" + Program.SoftwareVersion + "-error-log.txt", "txt", Errors.DirectorieList["log"]);
+                bool fileExists = FileChecker("Rentaro-v" + Program.SoftwareVersion + "-error-log.txt", "txt", Errors.DirectoryList["log"]);
 
                 string exeFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                string LogFilePath = Errors.DirectorieList["log"] + "Rentaro-v" + Program.SoftwareVersion + "-error-log.txt";
+                string LogFilePath = Errors.DirectoryList["log"] + "Rentaro-v" + Program.SoftwareVersion + "-error-log.txt";
                 using (FileStream fs = new FileStream(LogFilePath, FileMode.Append))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
@@ -384,9 +384,9 @@ namespace Rentaro
 
         public static void CleanUpFolders()
         {
-            if (Directory.Exists(DirectorieList["data"]))
+            if (Directory.Exists(DirectoryList["data"]))
             {
-                string[] subDirs = Directory.GetDirectories(DirectorieList["data"], "*", SearchOption.TopDirectoryOnly);
+                string[] subDirs = Directory.GetDirectories(DirectoryList["data"], "*", SearchOption.TopDirectoryOnly);
                 foreach (string xmldir in subDirs)
                 {
                     // Only empty session folders are removed; folders holding results are kept.
@@ -409,9 +409,9 @@ namespace Rentaro
                 System.Windows.Forms.Application.Exit();
                 return;
             }
-            if (FileChecker("UXReport.exe", "exe", DirectorieList["uxreport"]))
+            if (FileChecker("UXReport.exe", "exe", DirectoryList["uxreport"]))
             {
-                string path = DirectorieList["uxreport"] + "UXReport.exe";
+                string path = DirectoryList["uxreport"] + "UXReport.exe";
                 Process.Start(path);
                 System.Windows.Forms.Application.Exit();
             }

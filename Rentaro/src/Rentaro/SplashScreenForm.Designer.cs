@@ -32,12 +32,12 @@ namespace Rentaro
                 this.InitializeComponent();
 
                 PrivateFontCollection procellarum = new PrivateFontCollection();
-                Console.WriteLine(Errors.DirectorieList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
-                procellarum.AddFontFile(Errors.DirectorieList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
+                Console.WriteLine(Errors.DirectoryList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
+                procellarum.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
 
 
                 PrivateFontCollection oxygen = new PrivateFontCollection();
-                oxygen.AddFontFile(Errors.DirectorieList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
+                oxygen.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
 
 
 

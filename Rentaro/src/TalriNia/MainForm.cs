@@ -149,8 +149,8 @@ namespace TalriNia
             {
                 System.Drawing.Text.PrivateFontCollection fonts = new System.Drawing.Text.PrivateFontCollection();
                 System.Drawing.Text.PrivateFontCollection fonts2 = new System.Drawing.Text.PrivateFontCollection();
-                fonts.AddFontFile(Errors.DirectorieList["template"] + @"assets\fonts\Oxygen-Bold.ttf");
-                fonts2.AddFontFile(Errors.DirectorieList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
+                fonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Bold.ttf");
+                fonts2.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
                 version.Text = "Rentaro " + "v" + Program.SoftwareVersion;
                 version.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
                 ProgramNameLabel.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
@@ -273,9 +273,9 @@ namespace TalriNia
             // Only *.json files in the top-level subfolders of the data folder are uploaded, one
             // at a time, each only if FileChecker accepts it. A missing data folder skips the
             // upload.
-            if (System.IO.Directory.Exists(Errors.DirectorieList["data"]))
+            if (System.IO.Directory.Exists(Errors.DirectoryList["data"]))
             {
-                string[] dirs = System.IO.Directory.GetDirectories(Errors.DirectorieList["data"], "*", System.IO.SearchOption.TopDirectoryOnly);
+                string[] dirs = System.IO.Directory.GetDirectories(Errors.DirectoryList["data"], "*", System.IO.SearchOption.TopDirectoryOnly);
                 foreach (string dir in dirs)
                 {
                     string[] UploadFiles = System.IO.Directory.GetFiles(dir, "*.json");
@@ -313,7 +313,7 @@ namespace TalriNia
                 progressLabel.Text = "Finished! Please Wait for Results...";
             }));
             //Copy latest folder
-            Errors.CloneDirectory(Errors.DirectorieList["latest"], Errors.DirectorieList["results"] + "result-date-time-" + DateTime.Now.ToString("MM-dd-yyyy") + "-" + DateTime.Now.ToString("HH-mm"));
+            Errors.CloneDirectory(Errors.DirectoryList["latest"], Errors.DirectoryList["results"] + "result-date-time-" + DateTime.Now.ToString("MM-dd-yyyy") + "-" + DateTime.Now.ToString("HH-mm"));
             // Gives the user time to read the finished message before the results are opened.
             await Task.Delay(3000);
             Errors.OpenResult();

@@ -122,7 +122,7 @@ namespace Rentaro.Classes
                     }
                     // The file name is joined directly onto the "data" directory, so that entry
                     // must already end with a path separator.
-                    EventLogs.Save(Errors.DirectorieList["data"] + xmlfilename + ".xml");
+                    EventLogs.Save(Errors.DirectoryList["data"] + xmlfilename + ".xml");
                     
                 }, token);
             }
@@ -224,7 +224,7 @@ namespace Rentaro.Classes
 
                     Console.WriteLine("PROCESSOR");
                     XElement NewCPU = New_MultiOverview.Element("PROCESSOR");
-                    foreach (KeyValuePair<string, string> entry in HardwareInfo.NewSysOvewrview_CPU())
+                    foreach (KeyValuePair<string, string> entry in HardwareInfo.NewSysOverview_CPU())
                     {
                         // Dictionary keys become element names, so a key that is not a valid XML
                         // name makes XElement throw; these loops have no try of their own, and the
@@ -463,7 +463,7 @@ namespace Rentaro.Classes
                     Console.WriteLine("MONITOR");
                     try
                     {
-                        string[][] minfo = HardwareInfo.Montior();
+                        string[][] minfo = HardwareInfo.Monitor();
 
                         // Throws KeyNotFoundException when GetOSInformationArray has no "CAPTION"
                         // key, which lands in the catch and leaves out monitors. On captions that
@@ -820,7 +820,7 @@ namespace Rentaro.Classes
                     // up an older result.xml or none at all.
                     if (!Program.isSilent)
                     {
-                        MainResults.Save(Errors.DirectorieList["data"] + "result.xml");
+                        MainResults.Save(Errors.DirectoryList["data"] + "result.xml");
                     }
                     Console.WriteLine("OUTPUT FILE!");
                 }, token);
@@ -854,22 +854,22 @@ namespace Rentaro.Classes
                 {
                     // Every *.xml in the data folder is exported, event files and the wstpusb, qtw
                     // and uav files included.
-                    string[] xmls = Directory.GetFiles(Errors.DirectorieList["data"], "*.xml");
+                    string[] xmls = Directory.GetFiles(Errors.DirectoryList["data"], "*.xml");
 
                     foreach (string xml in xmls)
                     {
                         string filename_no_ext = Path.GetFileNameWithoutExtension(Path.GetFileName(xml));
                         // Checks that the file still exists before loading it, since a file listed
                         // by GetFiles can be gone by now.
-                        bool exists = Errors.FileChecker(filename_no_ext + ".xml", "xml", Errors.DirectorieList["data"]);
+                        bool exists = Errors.FileChecker(filename_no_ext + ".xml", "xml", Errors.DirectoryList["data"]);
                         if (exists)
                         {
-                            string path = Errors.DirectorieList["data"] + filename_no_ext + ".xml";
+                            string path = Errors.DirectoryList["data"] + filename_no_ext + ".xml";
                             XmlDocument _document = new XmlDocument();
                             _document.Load(path);
                             // The session subfolder must already exist, because File.CreateText
                             // does not create directories.
-                            using (StreamWriter sw = File.CreateText(Errors.DirectorieList["data"] + @"\" + Errors.SessionHash + @"\" + filename_no_ext + ".json"))
+                            using (StreamWriter sw = File.CreateText(Errors.DirectoryList["data"] + @"\" + Errors.SessionHash + @"\" + filename_no_ext + ".json"))
                             {
                                 JsonSerializer serializer = new JsonSerializer();
                                 // Serializing an XmlDocument uses Json.NET's XML conversion, so
@@ -878,7 +878,7 @@ namespace Rentaro.Classes
                             }
                             // Each export is written twice: one copy per session and one in
                             // "latest", which is overwritten on every run.
-                            using (StreamWriter sw = File.CreateText(Errors.DirectorieList["latest"] + @"\" + filename_no_ext + ".json"))
+                            using (StreamWriter sw = File.CreateText(Errors.DirectoryList["latest"] + @"\" + filename_no_ext + ".json"))
                             {
                                 JsonSerializer serializer = new JsonSerializer();
                                 serializer.Serialize(sw, _document);
@@ -944,22 +944,22 @@ namespace Rentaro.Classes
                     // when their XML exists, and ChangeToFit rewrites them first.
                     if (tem == "wstpusb" || tem == "qtw" || tem == "uav")
                     {
-                        bool exists = Errors.FileChecker(tem + ".xml", "xml", Errors.DirectorieList["data"]);
+                        bool exists = Errors.FileChecker(tem + ".xml", "xml", Errors.DirectoryList["data"]);
                         if (exists)
                         {
                             await ChangeToFit(tem);
                             await TransformAndSaveAsync(
-                            Errors.DirectorieList["template"] + tem + "/layout-" + tem + ".xsl",
-                            Errors.DirectorieList["data"] + tem + ".xml",
-                            Errors.DirectorieList["latest"] + HTMLName + ".html");
+                            Errors.DirectoryList["template"] + tem + "/layout-" + tem + ".xsl",
+                            Errors.DirectoryList["data"] + tem + ".xml",
+                            Errors.DirectoryList["latest"] + HTMLName + ".html");
                         }
                     }
                     else
                     {
                         await TransformAndSaveAsync(
-                            Errors.DirectorieList["template"] + tem + "/layout-" + tem + ".xsl",
-                            Errors.DirectorieList["data"] + XMLName + ".xml",
-                            Errors.DirectorieList["latest"] + HTMLName + ".html");
+                            Errors.DirectoryList["template"] + tem + "/layout-" + tem + ".xsl",
+                            Errors.DirectoryList["data"] + XMLName + ".xml",
+                            Errors.DirectoryList["latest"] + HTMLName + ".html");
                     }
 
                 }
@@ -987,14 +987,14 @@ namespace Rentaro.Classes
             {
                 await Task.Run(() =>
                 {
-                    XDocument _import = XDocument.Load(Errors.DirectorieList["data"] + tem + ".xml");
+                    XDocument _import = XDocument.Load(Errors.DirectoryList["data"] + tem + ".xml");
                     // Re-parsing the string gives a detached copy, so the nodes copied below do
                     // not belong to the loaded document.
                     XDocument __import = XDocument.Parse(_import.ToString());
                     XmlDocument globalresult = new XmlDocument();
 
 
-                    globalresult.Load(Errors.DirectorieList["data"] + tem + ".xml");
+                    globalresult.Load(Errors.DirectoryList["data"] + tem + ".xml");
                     string global_result = "none";
                     // The lookup is case-sensitive, so both spellings are tried; when neither tag
                     // is there, "none" is kept.
@@ -1031,7 +1031,7 @@ namespace Rentaro.Classes
                             new XElement("SYSTEM_MANUFACTURER", HardwareInfo.ComputerSystem())
                         )
                     );
-                    tst.Save(Errors.DirectorieList["data"] + tem + ".xml");
+                    tst.Save(Errors.DirectoryList["data"] + tem + ".xml");
 
                 }, token);
 
