@@ -736,8 +736,8 @@ public class HardwareInfo
                                             // The SMBIOS version string is parsed as an integer.
                                             // Above 300 the configured speed is labelled MT/s,
                                             // otherwise MHz. For example, "302" gives MT/s.
-                                            PropertyUnit romSizeUnit = (int.Parse(dmi.SmbiosVersion) > 300) ? PropertyUnit.MegatransfersPerSecond : PropertyUnit.Megahertz;
-                                            info.SetValue(memory, $"{value} {romSizeUnit} [{value:X4}h]");
+                                            PropertyUnit clockSpeedUnit = (int.Parse(dmi.SmbiosVersion) > 300) ? PropertyUnit.MegatransfersPerSecond : PropertyUnit.Megahertz;
+                                            info.SetValue(memory, $"{value} {clockSpeedUnit} [{value:X4}h]");
                                             continue;
                                         }
                                         info.SetValue(memory, $"{value} {unit} [{value:X4}h]");
@@ -1299,12 +1299,12 @@ public class HardwareInfo
 
     public static string[][] ShowNetworkInterfaces()
     {
-        string[][] SomeData = new string[1][];
+        string[][] InterfaceList = new string[1][];
         try
         {
             IPGlobalProperties computerProperties = IPGlobalProperties.GetIPGlobalProperties();
             NetworkInterface[] nics = NetworkInterface.GetAllNetworkInterfaces();
-            SomeData = new string[nics.Length][];
+            InterfaceList = new string[nics.Length][];
             for (int i = 0; i < nics.Length; i++)
             {
                 IPInterfaceProperties properties = nics[i].GetIPProperties();
@@ -1320,7 +1320,7 @@ public class HardwareInfo
                     if (State.Length > 0) { State += " "; }
                     State += "IPv6";
                 }
-                SomeData[i] = new string[]
+                InterfaceList[i] = new string[]
                 {
                     nics[i].Description.ToString(), nics[i].NetworkInterfaceType.ToString(), nics[i].GetPhysicalAddress().ToString(), nics[i].OperationalStatus.ToString(),
                     properties.IsDnsEnabled.ToString(), properties.IsDynamicDnsEnabled.ToString(), nics[i].IsReceiveOnly.ToString(), nics[i].SupportsMulticast.ToString(),
@@ -1332,7 +1332,7 @@ public class HardwareInfo
         {
             Rentaro.Errors.GatherErrors("Error happened in 'ShowNetworkInterfaces' method");
         }
-        return SomeData;
+        return InterfaceList;
     }
 
     public static string[][] ShowRunningProcesses()
@@ -1432,7 +1432,7 @@ public class HardwareInfo
 
     public static Dictionary<string, string> BIOS()
     {
-        Dictionary<string, string> SomeData = new Dictionary<string, string>();
+        Dictionary<string, string> biosInfo = new Dictionary<string, string>();
         try
         {
             var query = new SelectQuery("Win32_BIOS");
@@ -1440,7 +1440,7 @@ public class HardwareInfo
             var collection = searcher.Get();
             foreach (ManagementObject o in collection)
             {
-                SomeData.Add("NAME", o["Name"].ToString());
+                biosInfo.Add("NAME", o["Name"].ToString());
                 string[] str = (string[])o["BIOSVersion"];
                 string value = null;
                 foreach (string i in str)
@@ -1449,32 +1449,32 @@ public class HardwareInfo
                     // the first one.
                     value = value + " " + i;
                 }
-                SomeData.Add("BIOS_VERSION", value);
-                SomeData.Add("CAPTION", o["Caption"].ToString());
-                SomeData.Add("DESCRIPTION", o["Description"].ToString());
+                biosInfo.Add("BIOS_VERSION", value);
+                biosInfo.Add("CAPTION", o["Caption"].ToString());
+                biosInfo.Add("DESCRIPTION", o["Description"].ToString());
                 // InstallableLanguages is shown as a number.
-                SomeData.Add("INSTALLABLE_LANGUAGES", Convert.ToUInt16(o["InstallableLanguages"]).ToString());
-                SomeData.Add("INSTALL_DATE", "----");
-                SomeData.Add("MANUFACTURER", o["Manufacturer"].ToString());
-                SomeData.Add("PRIMARY_BIOS", o["PrimaryBIOS"].ToString());
-                SomeData.Add("RELEASE_DATE", ManagementDateTimeConverter.ToDateTime((string)o["ReleaseDate"]).ToString("MM/dd/yyyy"));
-                SomeData.Add("SERIAL_NUMBER", o["SerialNumber"].ToString());
-                SomeData.Add("SMBIOS_BIOS_VERSION", o["SMBIOSBIOSVersion"].ToString());
-                SomeData.Add("SMBIOS_MAJOR_VERSION", o["SMBIOSMajorVersion"].ToString());
-                SomeData.Add("SMBIOS_MINOR_VERSION", o["SMBIOSMinorVersion"].ToString());
-                SomeData.Add("SMBIOS_PRESENT", o["SMBIOSPresent"].ToString());
-                SomeData.Add("SOFTWARE_ELEMENT_ID", o["SoftwareElementID"].ToString());
-                SomeData.Add("SOFTWARE_ELEMENT_STATE", o["SoftwareElementState"].ToString());
-                SomeData.Add("STATUS", o["Status"].ToString());
-                SomeData.Add("TARGET_OPERATING_SYSTEM", o["TargetOperatingSystem"].ToString());
-                SomeData.Add("VERSION", o["Version"].ToString());
+                biosInfo.Add("INSTALLABLE_LANGUAGES", Convert.ToUInt16(o["InstallableLanguages"]).ToString());
+                biosInfo.Add("INSTALL_DATE", "----");
+                biosInfo.Add("MANUFACTURER", o["Manufacturer"].ToString());
+                biosInfo.Add("PRIMARY_BIOS", o["PrimaryBIOS"].ToString());
+                biosInfo.Add("RELEASE_DATE", ManagementDateTimeConverter.ToDateTime((string)o["ReleaseDate"]).ToString("MM/dd/yyyy"));
+                biosInfo.Add("SERIAL_NUMBER", o["SerialNumber"].ToString());
+                biosInfo.Add("SMBIOS_BIOS_VERSION", o["SMBIOSBIOSVersion"].ToString());
+                biosInfo.Add("SMBIOS_MAJOR_VERSION", o["SMBIOSMajorVersion"].ToString());
+                biosInfo.Add("SMBIOS_MINOR_VERSION", o["SMBIOSMinorVersion"].ToString());
+                biosInfo.Add("SMBIOS_PRESENT", o["SMBIOSPresent"].ToString());
+                biosInfo.Add("SOFTWARE_ELEMENT_ID", o["SoftwareElementID"].ToString());
+                biosInfo.Add("SOFTWARE_ELEMENT_STATE", o["SoftwareElementState"].ToString());
+                biosInfo.Add("STATUS", o["Status"].ToString());
+                biosInfo.Add("TARGET_OPERATING_SYSTEM", o["TargetOperatingSystem"].ToString());
+                biosInfo.Add("VERSION", o["Version"].ToString());
             }
         }
         catch
         {
             Rentaro.Errors.GatherErrors("Error happened in 'BIOS' method");
         }
-        return SomeData;
+        return biosInfo;
     }
 
     public static string[][] GetLogicalDrives()
@@ -1534,16 +1534,16 @@ public class HardwareInfo
                 {
                     // This follows disk to partition, then partition to logical disk, so each
                     // drive letter is paired with the partition that holds it.
-                    foreach (ManagementObject partiton in partitionSearcher.Get())
+                    foreach (ManagementObject diskPartition in partitionSearcher.Get())
                     {
-                        query = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + ((partiton["DeviceID"] != null) ? partiton["DeviceID"] : "unknown") + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
+                        query = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + ((diskPartition["DeviceID"] != null) ? diskPartition["DeviceID"] : "unknown") + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
                         using (ManagementObjectSearcher logicalDriveSearcher = new ManagementObjectSearcher(query))
                         {
                             foreach (ManagementObject logicalDrive in logicalDriveSearcher.Get())
                             {
                                 Partition partition = new Partition();
                                 partition.Letter = logicalDrive["DeviceID"] != null ? logicalDrive["DeviceID"].ToString() : "Unknown";
-                                partition.PartitionName = partiton["DeviceID"] != null ? partiton["DeviceID"].ToString() : "Unknown";
+                                partition.PartitionName = diskPartition["DeviceID"] != null ? diskPartition["DeviceID"].ToString() : "Unknown";
                                 device.Partitions.Add(partition);
                             }
                         }
@@ -1726,12 +1726,12 @@ public class HardwareInfo
         Regex rgx = new Regex("[!@#$%_]");
 
         string newStr = str;
-        string replaceCharaterWith = "-";
+        string replaceCharacterWith = "-";
         foreach (char ch in str)
         {
             if (rgx.IsMatch(ch.ToString()))
             {
-                newStr = newStr.Replace(ch.ToString(), replaceCharaterWith);
+                newStr = newStr.Replace(ch.ToString(), replaceCharacterWith);
             }
         }
 

@@ -259,10 +259,10 @@ namespace Rentaro
         }
         public static bool IsUXDiscoveryRunning()
         {
-            string thisprocessname = "UXDMenu";
+            string processname = "UXDMenu";
             // Counts every process with this name, the current one included if it has the same
             // name, so more than one means another copy is open.
-            if (Process.GetProcesses().Count(p => p.ProcessName == thisprocessname) > 1)
+            if (Process.GetProcesses().Count(p => p.ProcessName == processname) > 1)
             {
                 return true;
             }

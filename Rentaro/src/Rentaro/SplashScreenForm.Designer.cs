@@ -31,9 +31,9 @@ namespace Rentaro
             {
                 this.InitializeComponent();
 
-                PrivateFontCollection procellarum = new PrivateFontCollection();
+                PrivateFontCollection serpentine = new PrivateFontCollection();
                 Console.WriteLine(Errors.DirectoryList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
-                procellarum.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
+                serpentine.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\SerpentineDEEBol_Italic.ttf");
 
 
                 PrivateFontCollection oxygen = new PrivateFontCollection();
@@ -41,7 +41,7 @@ namespace Rentaro
 
 
 
-                BgYear.Font = new System.Drawing.Font(procellarum.Families[0], 120);
+                BgYear.Font = new System.Drawing.Font(serpentine.Families[0], 120);
                 version.Font = new System.Drawing.Font(oxygen.Families[0], 10);
                 CopyRight.Font = new System.Drawing.Font(oxygen.Families[0], 10);
             }

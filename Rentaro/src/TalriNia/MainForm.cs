@@ -147,20 +147,20 @@ namespace TalriNia
             // console and the designer fonts stay in place.
             try
             {
-                System.Drawing.Text.PrivateFontCollection fonts = new System.Drawing.Text.PrivateFontCollection();
-                System.Drawing.Text.PrivateFontCollection fonts2 = new System.Drawing.Text.PrivateFontCollection();
-                fonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Bold.ttf");
-                fonts2.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
+                System.Drawing.Text.PrivateFontCollection boldFonts = new System.Drawing.Text.PrivateFontCollection();
+                System.Drawing.Text.PrivateFontCollection regularFonts = new System.Drawing.Text.PrivateFontCollection();
+                boldFonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Bold.ttf");
+                regularFonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
                 version.Text = "Rentaro " + "v" + Program.SoftwareVersion;
-                version.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
-                ProgramNameLabel.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
+                version.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
+                ProgramNameLabel.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
                 // Only the overall percentage uses the bold font; every other label uses the
                 // regular one.
-                OverallProgress.Font = new System.Drawing.Font(fonts.Families[0], 12, System.Drawing.FontStyle.Bold);
-                LogsProgressLabel.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
-                LblUploadProgress.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
-                progressLabel.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
-                CancelBtn.Font = new System.Drawing.Font(fonts2.Families[0], 10, System.Drawing.FontStyle.Regular);
+                OverallProgress.Font = new System.Drawing.Font(boldFonts.Families[0], 12, System.Drawing.FontStyle.Bold);
+                LogsProgressLabel.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
+                LblUploadProgress.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
+                progressLabel.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
+                CancelBtn.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
             }
             catch (Exception ex)
             {
@@ -207,12 +207,12 @@ namespace TalriNia
             LogsProgressLabel.Show();
             ProcData.RaiseLogsProgressEvent_Continue += ProcData_RaiseLogsProgressEvent_Continue;
             // All three log reads start before any is awaited, so they run concurrently.
-            var ATask = ProcData.GetEventLogs("Security", "events-security");
-            var BTask = ProcData.GetEventLogs("Application", "events-application");
-            var CTask = ProcData.GetEventLogs("System", "events-system");
-            await ATask;
-            await BTask;
-            await CTask;
+            var securityTask = ProcData.GetEventLogs("Security", "events-security");
+            var applicationTask = ProcData.GetEventLogs("Application", "events-application");
+            var systemTask = ProcData.GetEventLogs("System", "events-system");
+            await securityTask;
+            await applicationTask;
+            await systemTask;
             LogsProgressLabel.Hide();
             // Already on the UI thread after await, so Invoke here runs inline.
             this.Invoke(new MethodInvoker(() =>
@@ -336,7 +336,7 @@ namespace TalriNia
         {
             // Percentage of the way from the current stage start to the next, truncated. For
             // example, with Current 201, Next 280 and width 240: 39 / 79 * 100 = 49.4, giving 49.
-            int percentversion = (int)Math.Floor((logo.Width - CurrentProgressStage) / (NextProgressStage - CurrentProgressStage) * 100);
+            int stagePercent = (int)Math.Floor((logo.Width - CurrentProgressStage) / (NextProgressStage - CurrentProgressStage) * 100);
             if (logo.Width >= 359)
             {
                 timer.Stop();
@@ -345,13 +345,13 @@ namespace TalriNia
             // Above 70%, the interval grows roughly with the square to slow the bar as it nears
             // the next stage. For example, 80 gives 80 * 20 = 1600 ms; integer division makes 81
             // give 81 * 20.
-            if (percentversion > 70)
+            if (stagePercent > 70)
             {
-                result = percentversion * (percentversion / 4);
+                result = stagePercent * (stagePercent / 4);
             }
             else
             {
-                result += percentversion;
+                result += stagePercent;
             }
             // A width below the stage start gives a zero or negative result, which becomes a 10 ms
             // interval.
@@ -381,7 +381,7 @@ namespace TalriNia
         /// <summary>
         /// Changes the timer interval wrapper.
         /// </summary>
-        private void ChangeTimerTest()
+        private void ChangeTimerInterval()
         {
             IntervalChange();
         }
@@ -407,7 +407,7 @@ namespace TalriNia
                     Thread myThread;
                     // Each tick starts a new thread whose only job is to marshal the interval
                     // change back to the UI thread.
-                    myThread = new Thread(ChangeTimerTest); // Kick off a new thread
+                    myThread = new Thread(ChangeTimerInterval); // Kick off a new thread
                     myThread.Start();
             }));
         }

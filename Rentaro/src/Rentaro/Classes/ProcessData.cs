@@ -256,29 +256,28 @@ namespace Rentaro.Classes
                         // MemorySticks is called twice, once for the length and once for the data;
                         // the loop relies on both calls returning the same number of entries.
                         int cLength = HardwareInfo.MemorySticks().Length;
-                        string[][][] GetPhysicaMemory;
-                        GetPhysicaMemory = HardwareInfo.MemorySticks();
-                        if (GetPhysicaMemory != null || GetPhysicaMemory.Length != 0)
+                        string[][][] physicalMemory = HardwareInfo.MemorySticks();
+                        if (physicalMemory != null || physicalMemory.Length != 0)
                         {
 
                             for (int i = 0; i < cLength; i++)
                             {
-                                if (GetPhysicaMemory[i] != null)
+                                if (physicalMemory[i] != null)
                                 {
                                     // A module is written only when all seven fields are non-null;
                                     // a module with any missing field is skipped silently.
-                                    if (GetPhysicaMemory[i][0] != null && GetPhysicaMemory[i][1] != null && GetPhysicaMemory[i][2] != null && GetPhysicaMemory[i][3] != null && GetPhysicaMemory[i][4] != null && GetPhysicaMemory[i][5] != null && GetPhysicaMemory[i][6] != null)
+                                    if (physicalMemory[i][0] != null && physicalMemory[i][1] != null && physicalMemory[i][2] != null && physicalMemory[i][3] != null && physicalMemory[i][4] != null && physicalMemory[i][5] != null && physicalMemory[i][6] != null)
                                     {
                                         MultiHardware.Add
                                         (
                                             new XElement("PHYSICAL_MEMORY",
-                                                new XElement("CAPACITY", GetPhysicaMemory[i][0]),
-                                                new XElement("DEVICE_LOCATOR", GetPhysicaMemory[i][1]),
-                                                new XElement("MANUFACTURER", GetPhysicaMemory[i][2]),
-                                                new XElement("MEMORY_TYPE", GetPhysicaMemory[i][5]),
-                                                new XElement("PART_NUMBER", GetPhysicaMemory[i][3]),
-                                                new XElement("SERIAL_NUMBER", GetPhysicaMemory[i][4]),
-                                                new XElement("SPEED", GetPhysicaMemory[i][6])
+                                                new XElement("CAPACITY", physicalMemory[i][0]),
+                                                new XElement("DEVICE_LOCATOR", physicalMemory[i][1]),
+                                                new XElement("MANUFACTURER", physicalMemory[i][2]),
+                                                new XElement("MEMORY_TYPE", physicalMemory[i][5]),
+                                                new XElement("PART_NUMBER", physicalMemory[i][3]),
+                                                new XElement("SERIAL_NUMBER", physicalMemory[i][4]),
+                                                new XElement("SPEED", physicalMemory[i][6])
                                             )
                                         );
                                     }
@@ -294,31 +293,31 @@ namespace Rentaro.Classes
                     Console.WriteLine("MEMORY RAM FROM SMBIOS");
                     try
                     {
-                        foreach (HardwareInfo.MemoryDevice _ in RAM)
+                        foreach (HardwareInfo.MemoryDevice memory in RAM)
                         {
                             MultiHardware.Add(
                             new XElement("SMBIOSRam",
-                                new XElement("PHYSICAL_MEMORY_ARRAY_HANDLE", _.PhysicalMemoryArrayHandle),
-                                new XElement("TOTAL_WIDTH", _.TotalWidth),
-                                new XElement("DATA_WIDTH", _.DataWidth),
-                                new XElement("FORM_FACTOR", _.FormFactor),
-                                new XElement("DEVICE_LOCATOR", _.DeviceLocator),
-                                new XElement("BANK_LOCATOR", _.BankLocator),
-                                new XElement("MEMORY_TYPE", _.MemoryType),
-                                new XElement("TYPE_DETAILS", _.TypeDetail),
-                                new XElement("SPEED", _.Speed),
-                                new XElement("MANUFACTURER", HardwareInfo.CheckManufacturer(_.ModuleManufacturerId)),
-                                new XElement("SERIAL_NUMBER", _.SerialNumber),
-                                new XElement("ASSET_TAG", _.AssetTag),
-                                new XElement("PART_NUMBER", _.PartNumber),
-                                new XElement("RANK", _.Rank),
-                                new XElement("CONFIGURED_MEMORY_CLOCK_SPEED", _.ConfiguredMemoryClockSpeed),
-                                new XElement("MINIMUM_VOLTAGE", _.MinimumVoltage),
-                                new XElement("MAXIMUM_VOLTAGE", _.MaximumVoltage),
-                                new XElement("CONFIGURED_VOLTAGE", _.ConfiguredVoltage),
-                                new XElement("MEMORY_TECHNOLOGY", _.MemoryTechnology),
-                                new XElement("FIRMWARE_VERSION", _.FirmwareVersion),
-                                new XElement("MODULE_MANUFACTURER", HardwareInfo.CheckManufacturer(_.ModuleManufacturerId))
+                                new XElement("PHYSICAL_MEMORY_ARRAY_HANDLE", memory.PhysicalMemoryArrayHandle),
+                                new XElement("TOTAL_WIDTH", memory.TotalWidth),
+                                new XElement("DATA_WIDTH", memory.DataWidth),
+                                new XElement("FORM_FACTOR", memory.FormFactor),
+                                new XElement("DEVICE_LOCATOR", memory.DeviceLocator),
+                                new XElement("BANK_LOCATOR", memory.BankLocator),
+                                new XElement("MEMORY_TYPE", memory.MemoryType),
+                                new XElement("TYPE_DETAILS", memory.TypeDetail),
+                                new XElement("SPEED", memory.Speed),
+                                new XElement("MANUFACTURER", HardwareInfo.CheckManufacturer(memory.ModuleManufacturerId)),
+                                new XElement("SERIAL_NUMBER", memory.SerialNumber),
+                                new XElement("ASSET_TAG", memory.AssetTag),
+                                new XElement("PART_NUMBER", memory.PartNumber),
+                                new XElement("RANK", memory.Rank),
+                                new XElement("CONFIGURED_MEMORY_CLOCK_SPEED", memory.ConfiguredMemoryClockSpeed),
+                                new XElement("MINIMUM_VOLTAGE", memory.MinimumVoltage),
+                                new XElement("MAXIMUM_VOLTAGE", memory.MaximumVoltage),
+                                new XElement("CONFIGURED_VOLTAGE", memory.ConfiguredVoltage),
+                                new XElement("MEMORY_TECHNOLOGY", memory.MemoryTechnology),
+                                new XElement("FIRMWARE_VERSION", memory.FirmwareVersion),
+                                new XElement("MODULE_MANUFACTURER", HardwareInfo.CheckManufacturer(memory.ModuleManufacturerId))
                                 )
                             );
                         }
@@ -705,9 +704,8 @@ namespace Rentaro.Classes
                     Console.WriteLine("SYSTEM_SERVICES");
                     try
                     {
-                        Tuple<string, string, string>[] e;
-                        e = HardwareInfo.SystemServices().ToArray();
-                        foreach (Tuple<string, string, string> sinfo in e)
+                        Tuple<string, string, string>[] services = HardwareInfo.SystemServices().ToArray();
+                        foreach (Tuple<string, string, string> sinfo in services)
                         {
                             MultiServices.Add(
                                    new XElement("SYSTEM_SERVICE",
@@ -726,16 +724,16 @@ namespace Rentaro.Classes
                     try
                     {
                         Tuple<string, string, string, string, string, string>[] dinfo = HardwareInfo.DeviceDrivers().ToArray();
-                        foreach (Tuple<string, string, string, string, string, string> dinfoo in dinfo)
+                        foreach (Tuple<string, string, string, string, string, string> driver in dinfo)
                         {
                             MultiDrivers.Add(
                                    new XElement("DEVICE_DRIVER",
-                                    new XElement("NAME_DESCRIPTION", dinfoo.Item1),
-                                    new XElement("PROVIDER_NAME", dinfoo.Item2),
-                                    new XElement("MANUFACTURER", dinfoo.Item3),
-                                    new XElement("VERSION", dinfoo.Item4),
-                                    new XElement("INF_NAME", dinfoo.Item5),
-                                    new XElement("INSTALL_DATE", dinfoo.Item6)
+                                    new XElement("NAME_DESCRIPTION", driver.Item1),
+                                    new XElement("PROVIDER_NAME", driver.Item2),
+                                    new XElement("MANUFACTURER", driver.Item3),
+                                    new XElement("VERSION", driver.Item4),
+                                    new XElement("INF_NAME", driver.Item5),
+                                    new XElement("INSTALL_DATE", driver.Item6)
                                 ));
                         }
                     }
@@ -865,8 +863,8 @@ namespace Rentaro.Classes
                         if (exists)
                         {
                             string path = Errors.DirectoryList["data"] + filename_no_ext + ".xml";
-                            XmlDocument _document = new XmlDocument();
-                            _document.Load(path);
+                            XmlDocument document = new XmlDocument();
+                            document.Load(path);
                             // The session subfolder must already exist, because File.CreateText
                             // does not create directories.
                             using (StreamWriter sw = File.CreateText(Errors.DirectoryList["data"] + @"\" + Errors.SessionHash + @"\" + filename_no_ext + ".json"))
@@ -874,14 +872,14 @@ namespace Rentaro.Classes
                                 JsonSerializer serializer = new JsonSerializer();
                                 // Serializing an XmlDocument uses Json.NET's XML conversion, so
                                 // elements become JSON properties.
-                                serializer.Serialize(sw, _document);
+                                serializer.Serialize(sw, document);
                             }
                             // Each export is written twice: one copy per session and one in
                             // "latest", which is overwritten on every run.
                             using (StreamWriter sw = File.CreateText(Errors.DirectoryList["latest"] + @"\" + filename_no_ext + ".json"))
                             {
                                 JsonSerializer serializer = new JsonSerializer();
-                                serializer.Serialize(sw, _document);
+                                serializer.Serialize(sw, document);
                             }
                         }
                     }
@@ -987,10 +985,10 @@ namespace Rentaro.Classes
             {
                 await Task.Run(() =>
                 {
-                    XDocument _import = XDocument.Load(Errors.DirectoryList["data"] + tem + ".xml");
+                    XDocument imported = XDocument.Load(Errors.DirectoryList["data"] + tem + ".xml");
                     // Re-parsing the string gives a detached copy, so the nodes copied below do
                     // not belong to the loaded document.
-                    XDocument __import = XDocument.Parse(_import.ToString());
+                    XDocument detached = XDocument.Parse(imported.ToString());
                     XmlDocument globalresult = new XmlDocument();
 
 
@@ -1007,17 +1005,17 @@ namespace Rentaro.Classes
                         global_result = globalresult.GetElementsByTagName("GlobalResult")[0].InnerText;
                     }
 
-                    XDocument tst = new XDocument(new XElement("UXD",
-                        __import.Root.Attributes(),
-                        __import.Root.Nodes()
+                    XDocument fitted = new XDocument(new XElement("UXD",
+                        detached.Root.Attributes(),
+                        detached.Root.Nodes()
                     ));
 
                     // The old SYSTEM_OVERVIEW is removed so that the header added below is not
                     // duplicated.
-                    tst.Descendants("SYSTEM_OVERVIEW").Remove();
+                    fitted.Descendants("SYSTEM_OVERVIEW").Remove();
                     // Header elements are appended after the imported nodes, so on a second run a
                     // copy of each one is added again. Only SYSTEM_OVERVIEW is removed first.
-                    tst.Root.Add(
+                    fitted.Root.Add(
                         new XElement("PROGRAM_NAME", tem),
                         new XElement("USER_ID", Errors.User_id),
                         new XElement("USB_ID", Errors.USB_ID),
@@ -1031,7 +1029,7 @@ namespace Rentaro.Classes
                             new XElement("SYSTEM_MANUFACTURER", HardwareInfo.ComputerSystem())
                         )
                     );
-                    tst.Save(Errors.DirectoryList["data"] + tem + ".xml");
+                    fitted.Save(Errors.DirectoryList["data"] + tem + ".xml");
 
                 }, token);
 
