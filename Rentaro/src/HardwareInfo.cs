@@ -184,7 +184,7 @@ public class HardwareInfo
             ManagementObjectCollection collection = searcher.Get();
             foreach (ManagementObject managementObject in collection)
             {
-                string tempString = ((string)managementObject["Name"]);
+                string tempString = (string)managementObject["Name"];
                 // Trademark marks are turned into symbols, and then runs of four and two spaces
                 // are shortened. Longer runs may still leave double spaces.
                 tempString = tempString.Replace("(TM)", "™").Replace("(tm)", "™").Replace("(R)", "®").Replace("(r)", "®").Replace("(C)", "©").Replace("(c)", "©").Replace("    ", " ").Replace("  ", " ");
@@ -213,8 +213,7 @@ public class HardwareInfo
     {
         string cleanInput = number.Replace("[^0-9]+", "");
         double value = double.Parse(cleanInput);
-        double value2 = value / 1000;
-        return (Math.Round(value2, 2)).ToString() + " GHz";
+        return Math.Round(value / 1000, 2).ToString() + " GHz";
     }
 
     public event EventHandler<string> RaiseLogsProgressEvent;
@@ -225,7 +224,7 @@ public class HardwareInfo
 
     public static string DeviceType()
     {
-        return $"PC";
+        return "PC";
     }
 
     public string[][] Logs(string filename)
@@ -299,7 +298,7 @@ public class HardwareInfo
                             string status = p.Value != null ? p.Value.ToString() : "Unknown";
                             // Status is reduced to a flag: true for OK, Degraded or Pred Fail, and
                             // false for anything else, including a missing value.
-                            bool check = (status == "OK" || status == "Degraded" || status == "Pred Fail") ? true : false;
+                            bool check = status == "OK" || status == "Degraded" || status == "Pred Fail";
                             temp[index][property_index] = new string[] { check.ToString() };
                         }
                         else
@@ -417,7 +416,7 @@ public class HardwareInfo
                 // position. A screen with no matching entry throws, and the catch below then
                 // leaves the remaining rows null. The width and height come from the current mode,
                 // for example "1920x1080".
-                MonitorList[index] = new string[] { MonitorNames()[index], screen.GetType().Assembly.ImageRuntimeVersion.ToString(), MonitorPhysicalSize()[index], (vDevMode.dmPelsWidth + "x" + vDevMode.dmPelsHeight), screen.Primary ? "Primary" : "Secondary" };
+                MonitorList[index] = new string[] { MonitorNames()[index], screen.GetType().Assembly.ImageRuntimeVersion, MonitorPhysicalSize()[index], (vDevMode.dmPelsWidth + "x" + vDevMode.dmPelsHeight), screen.Primary ? "Primary" : "Secondary" };
                 index++;
             }
         }
@@ -650,7 +649,7 @@ public class HardwareInfo
         if (stringToCheck == null)
             return "Unknown";
         // Any text containing "9E" is reported as Corsair; anything else passes through unchanged.
-        bool CorsairCheck = stringToCheck.ToString().Contains("9E");
+        bool CorsairCheck = stringToCheck.Contains("9E");
         string Result = "Unknown";
         if (CorsairCheck)
         {
@@ -671,7 +670,6 @@ public class HardwareInfo
             DMI dmi = DMI.CreateInstance();
             DmiStructureCollection dmiStructures = dmi.Structures;
 
-            int structure_index = 0;
             foreach (DmiStructure dmiStructure in dmiStructures)
             {
                 string structureClassName = dmiStructure.FriendlyClassName;
@@ -792,7 +790,6 @@ public class HardwareInfo
                         memoryInfo.Add(memory);
                     }
                 }
-                structure_index++;
             }
         }
         catch (Exception error)
@@ -896,7 +893,7 @@ public class HardwareInfo
             int index = 0;
             foreach (ManagementObject managementObject in collection)
             {
-                string tempString = ((string)managementObject["Name"]);
+                string tempString = (string)managementObject["Name"];
                 tempString = tempString.Replace("(TM)", "™").Replace("(tm)", "™").Replace("(R)", "®").Replace("(r)", "®").Replace("(C)", "©").Replace("(c)", "©").Replace("    ", " ").Replace("  ", " ");
                 // Each key gets the processor's position as a suffix, for example NAME_0 and
                 // NAME_1, so multi-socket machines get distinct keys.
@@ -932,7 +929,7 @@ public class HardwareInfo
             foreach (ManagementObject managementObject in managementObjectCollection)
             {
                 // Update the name for © ™ ®
-                string tempString = ((string)managementObject["Name"]);
+                string tempString = (string)managementObject["Name"];
                 tempString = tempString.Replace("(TM)", "™").Replace("(tm)", "™").Replace("(R)", "®").Replace("(r)", "®").Replace("(C)", "©").Replace("(c)", "©").Replace("    ", " ").Replace("  ", " ");
 
                 // Only the last processor's description is returned.
@@ -1108,13 +1105,11 @@ public class HardwareInfo
             ObjectQuery query = new ObjectQuery("SELECT Capacity FROM Win32_PhysicalMemory");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(managementScope, query);
             ManagementObjectCollection collection = searcher.Get();
-            long tempMemory = 0;
 
             foreach (ManagementObject managementObject in collection)
             {
                 // Capacities are in bytes and summed across all modules.
-                tempMemory = Convert.ToInt64(managementObject["Capacity"]);
-                memory += tempMemory;
+                memory += Convert.ToInt64(managementObject["Capacity"]);
             }
         }
         catch
@@ -1205,7 +1200,7 @@ public class HardwareInfo
                             // Formats are tried in order. If none matches, TryParseExact sets
                             // dateValue to DateTime.MinValue, so the date shows as "01/01/0001".
                             string[] format = new string[] { "yyyyMMdd", "MM/dd/yyyy", "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
-                            if (DateTime.TryParseExact(sk.GetValue("InstallDate").ToString(), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue)) { }
+                            DateTime.TryParseExact(sk.GetValue("InstallDate").ToString(), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue);
                             InstalledPrograms.Add(new Tuple<string, string, string, string>(sk.GetValue("DisplayName").ToString(), sk.GetValue("Publisher").ToString(), sk.GetValue("DisplayVersion").ToString(), dateValue.ToString("MM/dd/yyyy")));
                         }
                     }
@@ -1230,7 +1225,7 @@ public class HardwareInfo
                 DateTime dateValue;
                 string[] format = new string[] { "yyyyMMdd", "MM/dd/yyyy", "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
                 // Hotfixes whose InstalledOn does not match any format show "01/01/0001".
-                if (DateTime.TryParseExact(QFE.GetPropertyValue("InstalledOn").ToString(), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue)) { }
+                DateTime.TryParseExact(QFE.GetPropertyValue("InstalledOn").ToString(), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue);
                 QuickFix.Add(new Tuple<string, string, string>(QFE.GetPropertyValue("Description").ToString(), QFE.GetPropertyValue("HotFixID").ToString(), dateValue.ToString("MM/dd/yyyy")));
             }
         }
@@ -1249,19 +1244,15 @@ public class HardwareInfo
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver");
             foreach (ManagementObject device in searcher.Get())
             {
-                if (device.GetPropertyValue("DeviceName") == null) { }
-                else
+                // Drivers missing any of these fields are left out.
+                if (device.GetPropertyValue("DeviceName") != null && device.GetPropertyValue("DriverDate") != null && device.GetPropertyValue("Description") != null && device.GetPropertyValue("Manufacturer") != null && device.GetPropertyValue("DriverVersion") != null && device.GetPropertyValue("InfName") != null && device.GetPropertyValue("DriverProviderName") != null)
                 {
-                    // Drivers missing any of these fields are left out.
-                    if (device.GetPropertyValue("DeviceName") != null && device.GetPropertyValue("DriverDate") != null && device.GetPropertyValue("Description") != null && device.GetPropertyValue("Manufacturer") != null && device.GetPropertyValue("DriverVersion") != null && device.GetPropertyValue("InfName") != null && device.GetPropertyValue("DriverProviderName") != null)
-                    {
-                        DateTime dateValue;
-                        string[] format = new string[] { "yyyyMMdd", "MM/dd/yyyy", "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
-                        // The driver date is converted from DMTF text to month/day/year and parsed
-                        // back, which leaves only the date part.
-                        if (DateTime.TryParseExact(ManagementDateTimeConverter.ToDateTime((string)device.GetPropertyValue("DriverDate")).ToString("MM/dd/yyyy"), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue)) { }
-                        DeviceDrivers.Add(new Tuple<string, string, string, string, string, string>(device.GetPropertyValue("DeviceName").ToString(), device.GetPropertyValue("DriverProviderName").ToString(), device.GetPropertyValue("Manufacturer").ToString(), device.GetPropertyValue("DriverVersion").ToString(), device.GetPropertyValue("InfName").ToString(), dateValue.ToString("MM/dd/yyyy")));
-                    }
+                    DateTime dateValue;
+                    string[] format = new string[] { "yyyyMMdd", "MM/dd/yyyy", "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
+                    // The driver date is converted from DMTF text to month/day/year and parsed
+                    // back, which leaves only the date part.
+                    DateTime.TryParseExact(ManagementDateTimeConverter.ToDateTime((string)device.GetPropertyValue("DriverDate")).ToString("MM/dd/yyyy"), format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateValue);
+                    DeviceDrivers.Add(new Tuple<string, string, string, string, string, string>(device.GetPropertyValue("DeviceName").ToString(), device.GetPropertyValue("DriverProviderName").ToString(), device.GetPropertyValue("Manufacturer").ToString(), device.GetPropertyValue("DriverVersion").ToString(), device.GetPropertyValue("InfName").ToString(), dateValue.ToString("MM/dd/yyyy")));
                 }
             }
         }
@@ -1324,7 +1315,7 @@ public class HardwareInfo
                 {
                     nics[i].Description.ToString(), nics[i].NetworkInterfaceType.ToString(), nics[i].GetPhysicalAddress().ToString(), nics[i].OperationalStatus.ToString(),
                     properties.IsDnsEnabled.ToString(), properties.IsDynamicDnsEnabled.ToString(), nics[i].IsReceiveOnly.ToString(), nics[i].SupportsMulticast.ToString(),
-                    ((nics[i].Speed / 1000000) + " Mbps").ToString(), State.ToString(), stats.OutputQueueLength.ToString(),
+                    (nics[i].Speed / 1000000) + " Mbps", State, stats.OutputQueueLength.ToString(),
                 };
             }
         }
@@ -1352,14 +1343,14 @@ public class HardwareInfo
                 try { totalCPU_Seconds = TimeToSec(processlist[i].TotalProcessorTime.ToString()); } catch { totalCPU_Seconds = "Unknown"; }
                 Processes[i] = new string[]
                 {
-                    processlist[i].ProcessName.ToString(),          // 0
+                    processlist[i].ProcessName,                     // 0
                     processlist[i].Id.ToString(),                   // 1 Process Id
                     processlist[i].BasePriority.ToString(),         // 2
                     SizeSuffix(processlist[i].WorkingSet64),        // 3
                     SizeSuffix(processlist[i].PagedSystemMemorySize64),     // 4
                     SizeSuffix(processlist[i].PagedMemorySize64),   // 5
-                    userCPU_Seconds.ToString(),                     // 6
-                    totalCPU_Seconds.ToString(),                    // 7
+                    userCPU_Seconds,                                // 6
+                    totalCPU_Seconds,                               // 7
 
                     DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"),            // 8 Date
                 };
@@ -1375,12 +1366,11 @@ public class HardwareInfo
 
     private static string TimeToSec(string timeString)
     {
-        string Data = timeString;
         double seconds = 0;
         try
         {
             TimeSpan timeSpan;
-            if (TimeSpan.TryParse(Data, out timeSpan))
+            if (TimeSpan.TryParse(timeString, out timeSpan))
             {
                 // The TimeSpan text is parsed back and shown in seconds to two places. For
                 // example, "00:01:05.1234567" gives "65.12s". Text that does not parse gives "0s".
@@ -1495,9 +1485,9 @@ public class HardwareInfo
                     drive.DriveType.ToString(),
                     drive.IsReady ? drive.VolumeLabel : "Unavailable",
                     drive.IsReady ? drive.DriveFormat : "Unavailable",
-                    drive.IsReady ? SizeSuffix((Convert.ToInt64(drive.AvailableFreeSpace))) : "Unavailable",
-                    drive.IsReady ? SizeSuffix((Convert.ToInt64(drive.TotalFreeSpace))) : "Unavailable",
-                    drive.IsReady ? SizeSuffix((Convert.ToInt64(drive.TotalSize))) : "Unavailable"
+                    drive.IsReady ? SizeSuffix(drive.AvailableFreeSpace) : "Unavailable",
+                    drive.IsReady ? SizeSuffix(drive.TotalFreeSpace) : "Unavailable",
+                    drive.IsReady ? SizeSuffix(drive.TotalSize) : "Unavailable"
                 };
                 index++;
             }

@@ -43,12 +43,10 @@ namespace Rentaro
             // A new Random per call is seeded from the clock, so two calls in quick succession can
             // return the same string.
             Random random = new Random();
-            string randomString;
             // Each of the length picks draws one of 36 characters, uppercase letters and digits,
             // and the result is lowercased.
-            var randomizedCharArray = (Enumerable.Repeat("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", length).Select(s => s[random.Next(s.Length)]).ToArray());
-            randomString = string.Join("", new object[] { new string(randomizedCharArray) }).ToLower();
-            return randomString;
+            var randomizedCharArray = Enumerable.Repeat("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", length).Select(s => s[random.Next(s.Length)]).ToArray();
+            return new string(randomizedCharArray).ToLower();
         }
 
         public List<string> DispErrors()
@@ -140,7 +138,6 @@ namespace Rentaro
                     FileInfo i = new DirectoryInfo(DirectoryList["outside"] + ext + filedir).GetFiles().OrderByDescending(d => d.LastWriteTimeUtc).FirstOrDefault();
                     if (i != null)
                     {
-                        string as1 = i.ToString();
                         // FileChecker compares bare file names, so this is an exact,
                         // case-sensitive match on xmlfilename within the folder.
                         fileFound = FileChecker(xmlfilename, "xml", DirectoryList["outside"] + ext + filedir + "\\");
@@ -333,7 +330,6 @@ namespace Rentaro
                 // header is written only for a new log.
                 bool fileExists = FileChecker("Rentaro-v" + Program.SoftwareVersion + "-error-log.txt", "txt", Errors.DirectoryList["log"]);
 
-                string exeFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 string LogFilePath = Errors.DirectoryList["log"] + "Rentaro-v" + Program.SoftwareVersion + "-error-log.txt";
                 using (FileStream fs = new FileStream(LogFilePath, FileMode.Append))
                 {

@@ -113,8 +113,7 @@ namespace Rentaro
                     this.Invoke(new MethodInvoker(delegate ()
                     {
                         //////increment progress bar
-                        int interval = 5;
-                        UpdateCheckerProgressBar.Value += interval;
+                        UpdateCheckerProgressBar.Value += 5;
                     }));
                 }
                 catch

@@ -151,7 +151,7 @@ namespace TalriNia
                 System.Drawing.Text.PrivateFontCollection regularFonts = new System.Drawing.Text.PrivateFontCollection();
                 boldFonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Bold.ttf");
                 regularFonts.AddFontFile(Errors.DirectoryList["template"] + @"assets\fonts\Oxygen-Regular.ttf");
-                version.Text = "Rentaro " + "v" + Program.SoftwareVersion;
+                version.Text = "Rentaro v" + Program.SoftwareVersion;
                 version.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
                 ProgramNameLabel.Font = new System.Drawing.Font(regularFonts.Families[0], 10, System.Drawing.FontStyle.Regular);
                 // Only the overall percentage uses the bold font; every other label uses the
@@ -282,7 +282,7 @@ namespace TalriNia
                     foreach (string FileName in UploadFiles)
                     {
                         string fileOnlyName = Path.GetFileName(FileName);
-                        bool fileExists = Errors.FileChecker(Path.GetFileName(fileOnlyName), "json", dir);
+                        bool fileExists = Errors.FileChecker(fileOnlyName, "json", dir);
                         if (fileExists)
                         {
                             await UploadData(dir + @"\" + fileOnlyName);
@@ -404,11 +404,9 @@ namespace TalriNia
                         OverallProgress.Text = ProgressPercent.ToString() + "%";
                     }
                     logo.Width += 1;
-                    Thread myThread;
                     // Each tick starts a new thread whose only job is to marshal the interval
                     // change back to the UI thread.
-                    myThread = new Thread(ChangeTimerInterval); // Kick off a new thread
-                    myThread.Start();
+                    new Thread(ChangeTimerInterval).Start();
             }));
         }
 
@@ -457,7 +455,7 @@ namespace TalriNia
         private void ProcData_RaiseLogsProgressEvent_Continue(object sender, string e)
         {
             // Raised from the log-reading work, so the update is marshalled to the UI thread.
-            this.Invoke(new Action(() => LogsProgressLabel.Text = e.ToString()));
+            this.Invoke(new Action(() => LogsProgressLabel.Text = e));
         }
 
         /// <summary>
@@ -467,7 +465,7 @@ namespace TalriNia
         {
             string[] systemInformation = { "PC Name: " + HardwareInfo.GetComputerName(), "Account Name: " + HardwareInfo.GetAccountName(), "MotherBoard: " + HardwareInfo.GetBoardMaker() + " - " + HardwareInfo.GetBoardProductId(), "System UUID: " + HardwareInfo.Uuid(), "Operating System Information: " + HardwareInfo.GetOSInformation(), "Processor Information: " + HardwareInfo.GetProcessorInformation(), string.Empty };
             // Lines are separated by "\r"; the trailing empty entry leaves a final separator.
-            PanelSysInfo.Text = (string.Join("\r", systemInformation));
+            PanelSysInfo.Text = string.Join("\r", systemInformation);
         }
 
         /// <summary>

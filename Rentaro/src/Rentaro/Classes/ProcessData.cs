@@ -183,7 +183,7 @@ namespace Rentaro.Classes
                         ),
                         new XElement("OPERATING_SYSTEM",
                             new XElement("PC_NAME", HardwareInfo.GetComputerName()),
-                            new XElement("ACCOUNT_NAME", HardwareInfo.User() + "" + HardwareInfo.GetAccountName()),
+                            new XElement("ACCOUNT_NAME", HardwareInfo.User() + HardwareInfo.GetAccountName()),
                             new XElement("OS_INFO", HardwareInfo.GetOSInformation())
                         ),
                         new XElement("TIME_ZONE",
@@ -467,7 +467,7 @@ namespace Rentaro.Classes
                         // Throws KeyNotFoundException when GetOSInformationArray has no "CAPTION"
                         // key, which lands in the catch and leaves out monitors. On captions that
                         // contain "Windows 7" the rows are fetched but never written.
-                        if (HardwareInfo.GetOSInformationArray()["CAPTION"].Contains("Windows 7") != true)
+                        if (!HardwareInfo.GetOSInformationArray()["CAPTION"].Contains("Windows 7"))
                         {
                             int length = minfo.Length;
                             if (minfo != null || minfo.Length != 0)
@@ -856,7 +856,7 @@ namespace Rentaro.Classes
 
                     foreach (string xml in xmls)
                     {
-                        string filename_no_ext = Path.GetFileNameWithoutExtension(Path.GetFileName(xml));
+                        string filename_no_ext = Path.GetFileNameWithoutExtension(xml);
                         // Checks that the file still exists before loading it, since a file listed
                         // by GetFiles can be gone by now.
                         bool exists = Errors.FileChecker(filename_no_ext + ".xml", "xml", Errors.DirectoryList["data"]);
