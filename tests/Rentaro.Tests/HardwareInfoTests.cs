@@ -11,7 +11,7 @@ using static Rentaro.Tests.Machine;
 
 namespace Rentaro.Tests
 {
-    /// <summary>The event-log and system-information jobs, answered by a repository each test writes.</summary>
+    /// <summary>Event-log and system-information gathering, answered by a repository each test writes.</summary>
     public class HardwareInfoTests
     {
         private static XElement Event(string log, string type, string code) => Instance("Win32_NTLogEvent",
@@ -22,7 +22,7 @@ namespace Rentaro.Tests
             new XElement("property", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("unit", unit), value);
 
         [Fact]
-        public async Task EventLogJobSavesOnlyThatLogsErrorsAndAuditFailures()
+        public async Task GetEventLogsSavesOnlyThatLogsErrorsAndAuditFailures()
         {
             UseWmi(Event("Application", "Error", "1000"), Event("Application", "Audit Failure", "1001"),
                 Event("Application", "Information", "1002"), Event("System", "Error", "1003"));
@@ -39,7 +39,7 @@ namespace Rentaro.Tests
         }
 
         [Fact]
-        public async Task SystemInformationJobWritesTheRepositoryIntoResultXml()
+        public async Task GetSaveDataXmlWritesTheRepositoryIntoResultXml()
         {
             XElement bios = Instance("Win32_BIOS", "Name", "1601", "Caption", "1601", "Description", "1601", "InstallableLanguages", "1",
                     "Manufacturer", "AMI", "PrimaryBIOS", "True", "ReleaseDate", "20250512000000.000000+000", "SerialNumber", "123",
@@ -138,7 +138,7 @@ namespace Rentaro.Tests
         }
     }
 
-    /// <summary>The rules the jobs rest on, through HardwareInfo's and Errors' own methods.</summary>
+    /// <summary>The rules that gathering rests on, through HardwareInfo's and Errors' own methods.</summary>
     public class HardwareRulesTests
     {
         [Fact]
