@@ -439,9 +439,9 @@ public class HardwareInfo
                 // EDID gives the image size in whole centimetres, and dividing by 2.54 converts to
                 // inches. The diagonal is the hypotenuse. For example, 53 × 30 cm gives 20.9 and
                 // 11.8 in, which rounds to "24".
-                double height = (byte)o["MaxHorizontalImageSize"] / 2.54;
-                double width = (byte)o["MaxVerticalImageSize"] / 2.54;
-                double Inch = Math.Sqrt(height * height + width * width);
+                double width = (byte)o["MaxHorizontalImageSize"] / 2.54;
+                double height = (byte)o["MaxVerticalImageSize"] / 2.54;
+                double Inch = Math.Sqrt(width * width + height * height);
                 monitorPhysicalSize.Add(Math.Round(Inch).ToString());
             }
         }
@@ -1409,8 +1409,7 @@ public class HardwareInfo
             var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT LocalDateTime FROM win32_operatingSystem");
             foreach (ManagementObject os in searcher.Get())
             {
-                DateTime lastBootUp = ManagementDateTimeConverter.ToDateTime((string)os["LocalDateTime"]);
-                return lastBootUp.ToString();
+                return ManagementDateTimeConverter.ToDateTime((string)os["LocalDateTime"]).ToString();
             }
         }
         catch

@@ -80,7 +80,7 @@ namespace XUpdater.Controllers
                     Width = 300,
                     Icon = new System.Drawing.Icon(baseDir + @"corsair-icon.ico")
                 };
-                CloseButton.MouseClick += new MouseEventHandler(CloseButton_MouseDown);
+                CloseButton.MouseClick += new MouseEventHandler(CloseButton_MouseClick);
                 messageLabel.AutoSize = false;
                 messageLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
                 progressLabel.AutoSize = false;
@@ -168,7 +168,7 @@ namespace XUpdater.Controllers
             }
         }
 
-        private static void CloseButton_MouseDown(object sender, MouseEventArgs e)
+        private static void CloseButton_MouseClick(object sender, MouseEventArgs e)
         {
             Environment.Exit(1);
         }
